@@ -1,0 +1,66 @@
+using Valrolia.UI.ObjectScenes.ScoreOverview;
+using System;
+using Valrolia.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+using I2.Loc;
+
+namespace Valrolia.UI.VR
+{
+    public class VRScoreOverview : MonoBehaviour
+    {
+        #region Fields
+        [SerializeField]
+        private ScoreElement score;
+
+        [SerializeField]
+        private Button next, repeat;
+
+        public Action onNext, onRepeat;
+        #endregion
+
+
+
+        /// <summary>
+        /// Update the score fields
+        /// </summary>
+        public void setScore()
+        {
+            UIDataController contr = UIDataController.GetInstance();
+
+            UIData.ProgressData data = contr.currentProgressData;
+
+
+            UIData.ProgressData.QuizSaveAbleState d = data.ExerciseScoreData[data.ExerciseScoreData.Count-1];
+
+            score.SetContent(d.ScoreNormal, LocalizationManager.GetTranslation(data.topicName), d.coinsCollected);
+
+
+            // Only enables next; it never sets it back to non-interactable.
+            if (data.completed)
+            {
+                next.interactable = true;
+            }
+        }
+       
+
+        private void Awake()
+        {
+
+        }
+        /// <summary>
+        /// Repeat button clicked
+        /// </summary>
+        public void Repeat_onClick()
+        {
+            onRepeat?.Invoke();
+        }
+        /// <summary>
+        /// Next button clicked
+        /// </summary>
+        public void Next_onClick()
+        {
+            onNext?.Invoke();
+        }
+    }
+}
