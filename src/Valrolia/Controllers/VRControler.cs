@@ -112,7 +112,7 @@ namespace Valrolia.Controllers
                 // exercise stack extra subscriptions.
                 be.Started += B_Started;
                 be.Stopped += B_Stopped;
-                yield return Valrolia.Util.VRHelper.StartVR();
+                yield return Util.VRHelper.StartVR();
                 int x = 0;
                 // A non-numeric ID leaves x at 0.
                 int.TryParse(currentUIDataset.VRExerciseLinkedID, out x);
@@ -137,7 +137,7 @@ namespace Valrolia.Controllers
         /// </summary>
         IEnumerator StopVR(bool changeScene = true)
         {
-            yield return Valrolia.Util.VRHelper.StopVR();
+            yield return Util.VRHelper.StopVR();
             UIController.GetInstance().toggleCanvas(true);
             Exercises.VR.Player.Instance.ScoreHolder.SetActive(false);
             Exercises.VR.Player.Instance.RotateBack.SetActive(false);

@@ -280,7 +280,7 @@ namespace Valrolia.UI.Scenes
             coreBackground.sprite = background;
         }
         
-        public void SetStartInfoScreen(UIData.InfoPageData infoPageData)
+        public void SetStartInfoScreen(Controllers.UIData.InfoPageData infoPageData)
         {
             // Shows the core area without its text block, so only the start info screen is visible
             // there.
@@ -290,7 +290,7 @@ namespace Valrolia.UI.Scenes
             this.StartInfoScreen.setText(infoPageData.paragraphs);
         }
 
-        public void SetQuizQuestionInfoScreen(UIData.InfoPageData infoPageData)
+        public void SetQuizQuestionInfoScreen(Controllers.UIData.InfoPageData infoPageData)
         {
             this.questioningContainer.SetActive(true);
             // Hides the question and answers so the explanation screen takes their place.

@@ -28,10 +28,10 @@ namespace Valrolia.UI.VR
         {
             UIDataController contr = UIDataController.GetInstance();
 
-            UIData.ProgressData data = contr.currentProgressData;
+            Controllers.UIData.ProgressData data = contr.currentProgressData;
 
 
-            UIData.ProgressData.QuizSaveAbleState d = data.ExerciseScoreData[data.ExerciseScoreData.Count-1];
+            Controllers.UIData.ProgressData.QuizSaveAbleState d = data.ExerciseScoreData[data.ExerciseScoreData.Count-1];
 
             score.SetContent(d.ScoreNormal, LocalizationManager.GetTranslation(data.topicName), d.coinsCollected);
 

@@ -1,0 +1,32 @@
+using System.Collections;
+using UnityEngine.XR;
+using Valrolia.Exercises.VR;
+
+namespace Util
+{
+    /// <summary>Switches the headset device on and off.</summary>
+    public static class VRHelper
+    {
+        /// <summary>
+        /// Loads the cardboard device and enables XR; in 360 mode the phone's normal screen stays.
+        /// </summary>
+        public static IEnumerator StartVR()
+        {
+            if (Player.Instance._360Mode)
+            {
+                yield break;
+            }
+            XRSettings.LoadDeviceByName("cardboard");
+            yield return null;
+            XRSettings.enabled = true;
+        }
+
+        /// <summary>Unloads the device and disables XR.</summary>
+        public static IEnumerator StopVR()
+        {
+            XRSettings.LoadDeviceByName("");
+            yield return null;
+            XRSettings.enabled = false;
+        }
+    }
+}
