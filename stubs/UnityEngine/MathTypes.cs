@@ -162,8 +162,8 @@ namespace UnityEngine
         static float Wrap(double rad)
         {
             float d = (float)(rad * Mathf.Rad2Deg) % 360f;
-            if (d < 0) d += 360f;
-            return d >= 360f ? 0f : d;
+            if (d <= 0f) d += 360f;           // also turns -0 into 0 (via 360)
+            return d >= 360f ? d - 360f : d;
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -94,6 +94,12 @@ namespace Valrolia.Controllers
                 //Setting the action at the start button.
                 startUI.Setup(onStartScreenClicked);
             }
+            else if (newScene == UIScene.Credits && type == typeof(Valrolia.UI.Scenes.Credits))
+            {
+                Credits creditsUI = (Valrolia.UI.Scenes.Credits)sceneObject;
+                creditsUI.Setup();
+                creditsUI.SetScreenData(UIDataController.GetInstance().creditPageText);
+            }
 
         }
 

@@ -341,7 +341,7 @@ namespace Valrolia.Controllers
 
         /// <summary>
         /// After a submit, the order is: the question's own info page, then the next question, then
-        /// "end". The score is only computed at the last question when it has no info page.
+        /// "end". The score is computed at the last question.
         /// </summary>
         private void sumbitButtonActionTree(bool ignorInfoScreen = false)
         {
@@ -356,6 +356,10 @@ namespace Valrolia.Controllers
             else
             {
                 this.uiQuiz.SetSubmitButton(this.OnQuestionSubmit, "end", true, null);
+            }
+
+            if (this.currentTopic.questions.Length <= this.currentQuestionIndex + 1)
+            {
                 int totalAnwsers = 0,
                     correctAnwsers = 0;
 

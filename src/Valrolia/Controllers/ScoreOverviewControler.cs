@@ -202,11 +202,11 @@ namespace Valrolia.Controllers
         private void onResetConfirmed(string s)
         {
             scoreUI.ShowDataResetPopup(false);
-            // After a reset only the scores are refilled. The performance text from before the
-            // reset stays on screen.
+            // After a reset the scores and the performance text are refilled.
             this.dataController.ClearProgress();
             scoreUI.ClearScene();
             FillScores();
+            FillPreformanceText();
         }
 
         /// <summary>

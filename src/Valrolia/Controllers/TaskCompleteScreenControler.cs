@@ -177,11 +177,14 @@ namespace Valrolia.Controllers
                 }
             }
 
-            // The last topic is never marked completed here, because the check excludes its index.
-            if (dataSets.Length - 1 != current && current != -1 && current != dataSets.Length - 1)
+            // The current topic is marked whichever it is; only unlocking the next needs a next topic.
+            if (current != -1)
             {
                 this.progressData.completed = true;
                 this.progressData.unlocked = true;
+            }
+            if (dataSets.Length - 1 != current && current != -1)
+            {
 
                 // The next dataset is selected so that the selection event swaps in its progress,
                 // which is then unlocked. The current dataset is then selected again, so the

@@ -181,11 +181,13 @@ namespace Valrolia.Exercises
         public void Pause()
         {
             Paused = true;
+            OnPause(true);
         }
 
         public void Resume()
         {
             Paused = false;
+            OnPause(false);
         }
 
         private void Addinterruptions()

@@ -33,9 +33,9 @@ namespace Valrolia.Exercises.Signage
             {
                 name.text = exercise.ActiveProduct.ProductID;
                 price.text = Mathf.FloorToInt(exercise.ActiveProduct.Price).ToString();
-                // Cents are cut off, not rounded. For example, 2.5 shows 2 and 50, while 2.05
-                // shows 2 and 5 with no leading zero.
-                priceBehindComma.text = ((int) (100 * (exercise.ActiveProduct.Price - Mathf.Floor(exercise.ActiveProduct.Price)))).ToString();
+                // Cents are rounded and shown with two digits. For example, 2.5 shows 2 and 50,
+                // while 2.05 shows 2 and 05.
+                priceBehindComma.text = Mathf.RoundToInt(100 * (exercise.ActiveProduct.Price - Mathf.Floor(exercise.ActiveProduct.Price))).ToString("00");
 
                 labelRenderer.material.mainTexture = exercise.ActiveProduct.IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0] as Texture;
                 foreach (var text in allTextComponents)

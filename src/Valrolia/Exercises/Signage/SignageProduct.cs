@@ -86,8 +86,8 @@ namespace Valrolia.Exercises.Signage
                 text.color = IsDiscountProduct ? Color.white : Color.black;
             }
             priceTag.text = Mathf.FloorToInt(price).ToString();
-            // The fraction is truncated. For example, 3.99 can show 98 because of float precision.
-            priceBehindComma.text = ((int) (100 * (price - Mathf.Floor(price)))).ToString();
+            // The cents are rounded and shown with two digits, for example 1.05 shows 05.
+            priceBehindComma.text = Mathf.RoundToInt(100 * (price - Mathf.Floor(price))).ToString("00");
         }
     }
 }

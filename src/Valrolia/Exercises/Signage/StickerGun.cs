@@ -41,7 +41,7 @@ namespace Valrolia.Exercises.Signage
             productname.text = _target.ProductID;
             pricetag.text = Mathf.FloorToInt(_target.Price).ToString();
             pricetagBehindComma.text =
-                ((int) (100 * (_target.Price - Mathf.Floor(_target.Price)))).ToString();
+                Mathf.RoundToInt(100 * (_target.Price - Mathf.Floor(_target.Price))).ToString("00");
             labelRenderer.material.mainTexture = _target.IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0] as Texture;
             foreach (var text in allTextComponents)
             {
@@ -60,7 +60,7 @@ namespace Valrolia.Exercises.Signage
             productname.text = _currentproduct.ProductID;
             pricetag.text = Mathf.FloorToInt(_currentproduct.Price).ToString();
             pricetagBehindComma.text =
-                ((int) (100 * (_currentproduct.Price - Mathf.Floor(_currentproduct.Price)))).ToString();
+                Mathf.RoundToInt(100 * (_currentproduct.Price - Mathf.Floor(_currentproduct.Price))).ToString("00");
             shouldFallDown = true;
             labelRenderer.material.mainTexture = _currentproduct.IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0] as Texture;
             foreach (var text in allTextComponents)

@@ -16,16 +16,19 @@ namespace Valrolia.UI.Scenes
 
         private RectTransform r;
 
+        private Action<string> action;
+
         /// <summary>
-        /// Takes an action but keeps nothing from it; the click always destroys the screen.
+        /// Keeps the action that the start button runs.
         /// </summary>
         public void Setup(Action<string> action)
         {
-        
+            this.action = action;
         }
 
         /// <summary>
-        /// The button's click animation is off, and a click destroys the screen at once.
+        /// The button's click animation is off, and a click runs the action and destroys the screen
+        /// at once.
         /// </summary>
         public void Start()
         {
@@ -35,6 +38,7 @@ namespace Valrolia.UI.Scenes
         }
         private void Button_OnClicked(string obj)
         {
+            action?.Invoke(obj);
             Destroy(gameObject);
         }
 
