@@ -17,7 +17,11 @@ namespace Util
                 yield break;
             }
             XRSettings.LoadDeviceByName("cardboard");
-            yield return null;
+            // The device loads at the end of a frame.
+            while (XRSettings.loadedDeviceName != "cardboard")
+            {
+                yield return null;
+            }
             XRSettings.enabled = true;
         }
 
@@ -25,7 +29,10 @@ namespace Util
         public static IEnumerator StopVR()
         {
             XRSettings.LoadDeviceByName("");
-            yield return null;
+            while (XRSettings.loadedDeviceName != "")
+            {
+                yield return null;
+            }
             XRSettings.enabled = false;
         }
     }

@@ -62,6 +62,7 @@ namespace UnityEngine
             invokes.Clear(); destroys.Clear(); pending.Clear();
             frame = 0; time = 0; ErrorCount = 0;
             Input.Clear();
+            XR.XRSettings.Reset();
             PlayerPrefs.Reload();
             Prefabs.ClearCache();
             I2.Loc.LocalizationManager.Reset();
@@ -327,6 +328,7 @@ namespace UnityEngine
                 DestroyNow(d.target);
             }
             Input.NextFrame();
+            XR.XRSettings.EndOfFrame();
         }
 
         // ---------- the command reader ----------

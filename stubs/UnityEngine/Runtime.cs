@@ -296,13 +296,30 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.XR
 {
-    /// <summary>The headset device stand-in: only keeps which device is loaded and whether XR is on.</summary>
+    /// <summary>
+    /// The headset device stand-in: keeps which device is loaded and whether XR is on. As in Unity, a
+    /// device asked for is loaded at the end of the frame.
+    /// </summary>
     public static class XRSettings
     {
+        private static string pending;
         public static string loadedDeviceName { get; private set; } = string.Empty;
         public static bool enabled { get; set; }
 
-        public static void LoadDeviceByName(string deviceName) => loadedDeviceName = deviceName ?? string.Empty;
+        public static void LoadDeviceByName(string deviceName) => pending = deviceName ?? string.Empty;
+
+        internal static void EndOfFrame()
+        {
+            if (pending != null) loadedDeviceName = pending;
+            pending = null;
+        }
+
+        internal static void Reset()
+        {
+            pending = null;
+            loadedDeviceName = string.Empty;
+            enabled = false;
+        }
     }
 }
 
