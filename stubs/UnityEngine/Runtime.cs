@@ -138,16 +138,7 @@ namespace UnityEngine
             var element = SerializedFields.ElementType(t);
             if (element != null)
             {
-                var items = ((JsonArray)node)?.Select(n => Read(n, element)).ToList() ?? new List<object>();
-                if (t.IsArray)
-                {
-                    var array = Array.CreateInstance(element, items.Count);
-                    for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
-                    return array;
-                }
-                var list = (IList)Activator.CreateInstance(t);
-                foreach (var item in items) list.Add(item);
-                return list;
+                return SerializedFields.Collection(t, ((JsonArray)node)?.Select(n => Read(n, element)).ToList() ?? new List<object>());
             }
             var obj = SerializedFields.New(t);
             foreach (var f in SerializedFields.Of(t))
