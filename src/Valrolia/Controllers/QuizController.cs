@@ -281,7 +281,7 @@ namespace Valrolia.Controllers
             else if (id.StartsWith("end"))
             {
                 UIDataSet uidataset = UIDataController.GetInstance().currentDataSet;
-                uiQuiz.AddBackButtonAction(backButtonHandler, "i" + currentQuestionIndex);
+                uiQuiz.AddBackButtonAction(backButtonHandler, (currentTopic.questions[currentQuestionIndex].infoPage.paragraphs.Length > 0 ? "i" : "q") + currentQuestionIndex);
 
                 // "nullExercise" marks a topic with no VR part, so the flow goes straight to the
                 // completion screen. Otherwise it shows the VR intro pages from page 0.
