@@ -344,7 +344,7 @@ namespace Valrolia.Exercises
                 {
                     // Escape forces the time to run out, and the timeout follows on the next
                     // unpaused frame.
-                    timePast = timeLimit + activeTimeMask;
+                    timePast = timeLimit - activeTimeMask;
                     RemainingInterruptions = 0;
                     if (interruptionsCoroutine != null)
                     {
