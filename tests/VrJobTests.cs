@@ -30,7 +30,8 @@ namespace Valrolia.Tests
             var s = new Session();
             s.Do("wait 1");
             if (topic > 0) s.Do("send UI UnlockAll");
-            s.Do("click StartButton", $"click Topic(Clone)[{topic}]/TopicButton", "click SubmitButton", "click SubmitButton",
+            // Past the loading scene, which takes what is made without a parent when it unloads.
+            s.Do("click StartButton", "wait 10", $"click Topic(Clone)[{topic}]/TopicButton", "click SubmitButton", "click SubmitButton",
                 "click TextAnswer(Clone)[0]", "click SubmitButton", "click SubmitButton", "click SubmitButton",
                 "click PictureAnswer(Clone)[0]", "click SubmitButton", "click SubmitButton", "click SubmitButton",
                 "click TextAnswer(Clone)[0]", "click SubmitButton", "click SubmitButton", "click SubmitButton", "click SubmitButton");

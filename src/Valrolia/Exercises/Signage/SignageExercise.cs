@@ -113,6 +113,8 @@ namespace Valrolia.Exercises.Signage
                 UnmaskTime(currentStage.SecondsAdded);
 
                 products = currentStage.GetComponentsInChildren<SignageProduct>(true);
+                // Discounts of an earlier run are cleared, so only this run's picks are discounts.
+                foreach (var _product in products) _product.IsDiscountProduct = false;
                 var usedInAssignment = new List<SignageProduct>();
                 usedInAssignment = products.Where(o => o.UsedInAssignment).ToList();
 
