@@ -37,11 +37,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Prefabs.Instantiate(original, parent, null, null);
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Prefabs.Instantiate(original, parent, null, null);
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Prefabs.Instantiate(original, null, position, rotation);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Prefabs.Instantiate(original, parent, position, rotation);
 
         public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj, 0);
 
@@ -70,8 +67,6 @@ namespace UnityEngine
         internal bool live;
         internal SceneData sceneData;
         private readonly RectTransform rect;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -162,10 +157,8 @@ namespace UnityEngine
         public override string name { get => owner.name; set => owner.name = value; }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component

@@ -15,11 +15,9 @@ namespace UnityEngine
     {
         public static float deltaTime => 0.02f;
         public static float timeScale { get; set; } = 1;
-        public static float time => Engine.time;
-        public static int frameCount => Engine.frame;
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9 }
+    public enum KeyCode { None, Escape, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5 }
 
     public static class Input
     {
@@ -71,21 +69,13 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => HasKey(key) ? (int)Values[key] : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => HasKey(key) ? (float)Values[key] : defaultValue;
         public static string GetString(string key, string defaultValue = "") => HasKey(key) ? (string)Values[key] : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
 
         public static void DeleteAll()
         {
             Values.Clear();
-            Save();
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
             Save();
         }
 
@@ -168,7 +158,6 @@ namespace UnityEngine
 
     public class Sprite : Object { }
     public class Texture : Object { }
-    public class Texture2D : Texture { }
     public class AudioClip : Object { }
 
     public class Material : Object
@@ -206,11 +195,10 @@ namespace UnityEngine
         public bool loop;
         public float volume = 1;
         public bool isPlaying { get; private set; }
-        public AudioClip lastOneShot { get; private set; }
 
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
@@ -266,10 +254,7 @@ namespace UnityEngine.SceneManagement
     {
         internal readonly SceneData data;
         internal Scene(SceneData data) => this.data = data;
-        public string name => data?.name;
-        public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.loaded;
-        public GameObject[] GetRootGameObjects() => data?.roots.ToArray() ?? new GameObject[0];
     }
 
     public static class SceneManager

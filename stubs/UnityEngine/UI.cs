@@ -69,8 +69,6 @@ namespace UnityEngine.Events
         private UnityAction listeners;
 
         public void AddListener(UnityAction call) => listeners += call;
-        public void RemoveListener(UnityAction call) => listeners -= call;
-        public void RemoveAllListeners() => listeners = null;
 
         public void Invoke()
         {
@@ -85,7 +83,6 @@ namespace UnityEngine.Events
         private UnityAction<T0> listeners;
 
         public void AddListener(UnityAction<T0> call) => listeners += call;
-        public void RemoveListener(UnityAction<T0> call) => listeners -= call;
 
         public void Invoke(T0 arg0)
         {
@@ -186,8 +183,6 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : MonoBehaviour { }
 
     public class VerticalLayoutGroup : LayoutGroup { }
-
-    public class HorizontalLayoutGroup : LayoutGroup { }
 
     public static class LayoutRebuilder
     {
