@@ -1,5 +1,5 @@
 // Stand-in for Unity's object model (Object, GameObject, Component, Behaviour, MonoBehaviour):
-// a plain C# version with the lifetime and message rules of ../shared/DESIGN.md, not Unity itself.
+// a plain C# version with Unity's lifetime and message rules, not Unity itself.
 using System;
 using System.Collections;
 using System.Collections.Generic;
