@@ -175,6 +175,8 @@ namespace Valrolia.Tests
                 s.Do("click BackButton");
                 Assert.Contains(step, s.Show());
             }
+            // Back to an answered question keeps its result under the question's own key.
+            Assert.All(Progress("Presentation")[0].quizState, e => Assert.StartsWith("question:", e.key));
             s.Do("click Topic(Clone)[0]/TopicButton");
             Assert.Contains("StarBar <Stars> 400x100", s.Show());
             Assert.Equal(0, s.Errors);
@@ -282,6 +284,7 @@ namespace Valrolia.Tests
             Assert.Contains("TopPerformanceText \"Just getting started\"", show);
             Assert.Contains("BottomPerformanceText \"Complete the learning experiences to fill your score overview.\"", show);
             Assert.Contains("OverallScore/Coins \"0\"", show);
+            Assert.Contains("OverallScore/Stars <Stars> 0x100", show);      // no rows: 0, not 0/0
             s.Do("click OverviewButton");
             Assert.IsType<Main>(Screen);
             Assert.Equal(0, s.Errors);

@@ -146,6 +146,14 @@ namespace Valrolia.Tests
             Assert.False(XRSettings.enabled);
             Assert.NotNull(s.Line("CompletionScreen(Clone)/Topic"));
             Assert.Equal(0, s.Errors);
+
+            // An exercise set up without a start position still starts and runs its clock.
+            s = ToVr(0);
+            typeof(BaseExercise).GetField("startPosition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(Session.Find<ExerciseController>().GetExercise("0"), null);
+            s.Do("click Button360Mode", "wait 4.5");
+            Assert.True(Active.Running && Active.TimePast > 0);
+            Assert.Equal(0, s.Errors);
         }
 
         [Fact]
@@ -230,6 +238,7 @@ namespace Valrolia.Tests
                 Assert.DoesNotContain($"Stage1/{p.name}/Tag/Name", show);
                 float left = Active.TimeLeft;
                 s.Do($"click Stage1/{p.name}/Correct");
+                Assert.Contains($"/Label/PriceCents \"{cents[p.ProductID]}\"", s.Show());
                 Assert.Equal(100 + 200 * i, Active.CurrentScore);
                 if (i == 0) Assert.Contains($"Stage1/{p.name}/Tag/Name", s.Show());
                 else Assert.InRange(Active.TimeLeft - left, 29.9f, 30f);

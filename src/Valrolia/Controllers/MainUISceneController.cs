@@ -112,14 +112,14 @@ namespace Valrolia.Controllers
             // snapshot for the whole rebuild.
             UIDataController dataController = UIDataController.GetInstance();
 
-            //Storing progress data in a new array to compair new progress data with the current progress data.
-            ProgressData[] pData = dataController.progressData.ToArray();
-
             if (!dataController)
             {
                 Debug.LogError("NO DATACONTROLLER!");
                 return;
             }
+
+            //Storing progress data in a new array to compair new progress data with the current progress data.
+            ProgressData[] pData = dataController.progressData.ToArray();
 
             // Existing entries are cleared first, so each switch back to Main rebuilds the menu
             // instead of appending a second set of buttons.

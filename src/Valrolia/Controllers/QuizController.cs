@@ -457,9 +457,10 @@ namespace Valrolia.Controllers
                         {
                             this.ChangeQuestion(questionNumber);
 
-                            // Going back to a question replays the submit with the bare number as
-                            // id, so the answer marks and the submit button are rebuilt.
-                            this.QuestionSubmitHandler(questionNumber.ToString());
+                            // Going back to a question replays the submit with the question's own
+                            // submit id, so the answer marks and the submit button are rebuilt
+                            // and the result stays under the key ChangeQuestion reads.
+                            this.QuestionSubmitHandler("question:" + this.currentQuestion.number);
                         }
                     }
                     break;

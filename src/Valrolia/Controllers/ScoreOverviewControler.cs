@@ -86,8 +86,8 @@ namespace Valrolia.Controllers
             }
 
             // The total score is the mean of the best scores. For example, 1.0, 0.5 and 0 give
-            // 0.5. With no progress entries this is 0/0.
-            scoreUI.SetStaticValues((totalScore) / pData.Length, coinsTotal);
+            // 0.5. With no progress entries it is 0.
+            scoreUI.SetStaticValues(pData.Length > 0 ? (totalScore) / pData.Length : 0, coinsTotal);
 
             var types = scoreUI.GetComponentsInChildren<LayoutGroup>();
 

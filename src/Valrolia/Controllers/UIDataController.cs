@@ -228,11 +228,12 @@ namespace Valrolia.Controllers
                     if (progData.topicName == data.topicName.mTerm)
                     {
                         exisits = true;
+                        progData.unlocked = true;
                     }
                 }
 
-                // Only topics with no saved entry are created unlocked and completed; existing
-                // entries stay unchanged.
+                // Topics with no saved entry are created unlocked and completed; existing entries
+                // are unlocked.
                 if (!exisits)
                 {
                     saveData.progressData.Add(new ProgressData(data.topicName.mTerm));

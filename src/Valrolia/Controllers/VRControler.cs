@@ -108,9 +108,11 @@ namespace Valrolia.Controllers
 
             if (be)
             {
-                // These handlers are added on every start, so repeated starts with the same
-                // exercise stack extra subscriptions.
+                // Removed before they are added, so repeated starts with the same exercise keep
+                // one subscription each.
+                be.Started -= B_Started;
                 be.Started += B_Started;
+                be.Stopped -= B_Stopped;
                 be.Stopped += B_Stopped;
                 yield return Util.VRHelper.StartVR();
                 int x = 0;

@@ -298,8 +298,11 @@ namespace Valrolia.Exercises
             }
 
             Player.Instance.PlayerUI.SetPointerEnabled(true);
-            // Unlike the check above, this requires a start position to be set.
-            startPosition.SetEnabled(true);
+            // As above, the start position is optional.
+            if (startPosition)
+            {
+                startPosition.SetEnabled(true);
+            }
             OnStart();
             Started?.Invoke(this, new EventArgs());
 

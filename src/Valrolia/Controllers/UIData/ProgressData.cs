@@ -63,12 +63,9 @@ namespace Valrolia.Controllers.UIData
                 this.quizState = new List<QuizDictonaryEntry>();
             }
 
-            /// <summary>
-            /// This overload leaves quizState null; FindIndex recreates it, but Clear would throw
-            /// on such an instance.
-            /// </summary>
             public QuizSaveAbleState(float scoreNormal, int coinsCollected, int coinsHighscore)
             {
+                this.quizState = new List<QuizDictonaryEntry>();
                 ScoreNormal = scoreNormal;
                 this.coinsCollected = coinsCollected;
                 this.coinsHighscore = coinsHighscore;

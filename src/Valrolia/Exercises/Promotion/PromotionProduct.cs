@@ -132,7 +132,7 @@ namespace Valrolia.Exercises.Promotion
             while (timer < 1)
             {
                 timer += Time.deltaTime / droptime;
-                Mathf.Clamp01(timer);
+                timer = Mathf.Clamp01(timer);
                 // Free-fall offset below the local origin. It grows up to ½·g·droptime².
                 var yPosition = -( 0.5f * 9.80665f * Mathf.Pow(timer * droptime, 2));
                 Debug.Log(yPosition);

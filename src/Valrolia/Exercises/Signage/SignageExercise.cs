@@ -210,8 +210,12 @@ namespace Valrolia.Exercises.Signage
 
                     RaycastHit hit;
                     // Ray from the view centre up to 500 units. The missed sticker flies to where
-                    // the player looked and then falls.
-                    Physics.Raycast(Camera.main.transform.position, Camera.main.transform.TransformDirection(Vector3.forward), out hit, 500);
+                    // the player looked, or to the picked product when the ray hits nothing, and
+                    // then falls.
+                    if (!Physics.Raycast(Camera.main.transform.position, Camera.main.transform.TransformDirection(Vector3.forward), out hit, 500))
+                    {
+                        hit.point = _product.transform.position;
+                    }
 
                     var fly = Instantiate(stickerGunPrefab, Camera.main.transform.position,
                         Camera.main.transform.rotation);

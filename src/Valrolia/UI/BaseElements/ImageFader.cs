@@ -42,9 +42,9 @@ namespace Valrolia.UI.BaseElements
                 timer = (timer < 0) ? 0 : timer;
             }
 
-            // IsDone is checked after the step, so the alpha-0 frame is drawn before it reports
+            // IsDone follows the drawn alpha, so the alpha-0 frame is drawn before it reports
             // done.
-            IsDone = (timer <= 0);
+            IsDone = (image.color.a <= 0);
         }
     }
 }

@@ -77,6 +77,8 @@ namespace Valrolia.UI.Scenes
         public void OnButtonPressLanguage()
         {
             settingsContainer.gameObject.SetActive(true);
+            // As on closing, a running slide is stopped first.
+            StopAllCoroutines();
             StartCoroutine(OpenLanguages());
         }
 
@@ -114,7 +116,9 @@ namespace Valrolia.UI.Scenes
         IEnumerator OpenLanguages()
         {
 
-            Vector2 targetPos = rectTransform.anchoredPosition + new Vector2(250, 0);
+            // The open position is fixed, as the closed one is, so a second press does not slide
+            // past it.
+            Vector2 targetPos = new Vector2(250, 0);
 
             // Lerp never reaches the target exactly, so it stops past 249 and snaps to the target.
             while (rectTransform.anchoredPosition.x <= 249)

@@ -172,10 +172,10 @@ namespace Valrolia.UI.Scenes
         {
             if (BackButtonActions != null && BackButtonActions.Count > 0)
             {
-                BackButtonActions[BackButtonActions.Count - 1].action?.Invoke(BackButtonActions[BackButtonActions.Count - 1].actionID);
-                // Removal comes after the invoke; an action that pushes a new entry during its
-                // call would have that new entry removed instead.
+                BackAction backAction = BackButtonActions[BackButtonActions.Count - 1];
+                // Removed before the invoke, so an entry the action pushes during its call stays.
                 BackButtonActions.RemoveAt(BackButtonActions.Count - 1);
+                backAction.action?.Invoke(backAction.actionID);
             }
         }
 

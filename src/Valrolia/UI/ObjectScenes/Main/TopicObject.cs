@@ -40,19 +40,19 @@ namespace Valrolia.UI.ObjectScenes.Main
         /// <param name="buttonText">The button text</param>
         /// <param name="ButtonClicked">Button click action</param>
         /// <param name="buttonActionID">Button identification action parameter</param>
-        /// <param name="locked">Is the exercise locked</param>
+        /// <param name="unlocked">Is the exercise unlocked</param>
         /// <param name="lockText">Lock text parameter</param>
         public void SetContent(Sprite background, string title, string description, 
             string buttonText, System.Action<string> ButtonClicked, string buttonActionID,                // Values to be filled in in the Main script
-            bool locked = false, string lockText = "Complete the previous learning experience to unlock.")
+            bool unlocked = true, string lockText = "Complete the previous learning experience to unlock.")
         {
             // Button text is always shown upper case.
             button.text.text = buttonText.ToUpper();    // Uppercase button text
             this.background.sprite = background;
             titleText.text = title;
             descriptionTitle.text = description;
-            // The lock overlay is shown when locked is false; the flag is used inverted here.
-            lockObject.SetActive(!locked);              // lock check element
+            // The lock overlay is shown only on a topic that is not unlocked.
+            lockObject.SetActive(!unlocked);            // lock check element
             this.lockText.text = lockText;                   // lock check element
 
             // Handlers are added, not replaced, so repeated SetContent calls make one click fire
@@ -60,14 +60,13 @@ namespace Valrolia.UI.ObjectScenes.Main
             button.OnClicked += ButtonClicked;          //Button click action
             button.buttonClickedID = buttonActionID;    //Identification parameter
 
-            // Buttons are clickable exactly when locked is true, matching the inverted overlay
-            // above.
-            button.interactable = locked;               // Button only click 
+            // Buttons are clickable exactly when the topic is unlocked.
+            button.interactable = unlocked;             // Button only click 
 
             imageButton.OnClicked += ButtonClicked;
             imageButton.buttonClickedID = buttonActionID;
 
-            imageButton.interactable = locked;
+            imageButton.interactable = unlocked;
         }
     }
 }

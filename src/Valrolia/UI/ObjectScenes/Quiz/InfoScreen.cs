@@ -162,10 +162,12 @@ namespace Valrolia.UI.ObjectScenes.Quiz
                 }
                 c.Add(arr[i]);
             }
-            // Whatever remains is emitted even when empty, styled as a bullet if no newline closed
-            // it.
-            p = new string(c.ToArray());
-            makeElement(bulletpointmode ? bulletPointPrefab : bodyPrefab, p);
+            // Whatever remains is emitted unless empty, styled as a bullet if no newline closed it.
+            if (c.Count > 0)
+            {
+                p = new string(c.ToArray());
+                makeElement(bulletpointmode ? bulletPointPrefab : bodyPrefab, p);
+            }
         }
 
         /// <summary>
