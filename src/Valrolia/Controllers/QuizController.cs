@@ -133,11 +133,11 @@ namespace Valrolia.Controllers
                 {
                     if (this.currentQuestion.questionType == QuestionType.Text)
                     {
-                        this.uiQuiz.AddAnswer(OnAwnserClicked, i.ToString(), this.currentQuestion.answersText[i]);
+                        this.uiQuiz.AddAnswer(OnAnswerClicked, i.ToString(), this.currentQuestion.answersText[i]);
                     }
                     else if (this.currentQuestion.questionType == QuestionType.Image)
                     {
-                        this.uiQuiz.AddAnswer(OnAwnserClicked, i.ToString(), this.currentQuestion.answersImage[i]);
+                        this.uiQuiz.AddAnswer(OnAnswerClicked, i.ToString(), this.currentQuestion.answersImage[i]);
                     }
                 }
 
@@ -152,10 +152,10 @@ namespace Valrolia.Controllers
 
                 // When a result for this question is already stored in this run, it is shown as
                 // already answered and the button moves on instead of submitting again.
-                bool[] betsAnswers = this.progressData.ExerciseScoreData[0][dataKey];
-                if (betsAnswers != null && betsAnswers.Length > 0)
+                bool[] storedAnswers = this.progressData.ExerciseScoreData[0][dataKey];
+                if (storedAnswers != null && storedAnswers.Length > 0)
                 {
-                    this.uiQuiz.SetAnswerState(betsAnswers, this.currentQuestion.correctAnswers, false);
+                    this.uiQuiz.SetAnswerState(storedAnswers, this.currentQuestion.correctAnswers, false);
 
                     if (this.currentTopic.questions[this.currentQuestionIndex].infoPage.paragraphs.Length > 0)
                     {
@@ -336,14 +336,14 @@ namespace Valrolia.Controllers
 
             this.selectedAnswers.Clear();
 
-            sumbitButtonActionTree();
+            submitButtonActionTree();
         }
 
         /// <summary>
         /// After a submit, the order is: the question's own info page, then the next question, then
         /// "end". The score is computed at the last question.
         /// </summary>
-        private void sumbitButtonActionTree(bool ignorInfoScreen = false)
+        private void submitButtonActionTree(bool ignoreInfoScreen = false)
         {
             if (this.currentTopic.questions[this.currentQuestionIndex].infoPage.paragraphs.Length > 0)
             {
@@ -360,25 +360,25 @@ namespace Valrolia.Controllers
 
             if (this.currentTopic.questions.Length <= this.currentQuestionIndex + 1)
             {
-                int totalAnwsers = 0,
-                    correctAnwsers = 0;
+                int totalAnswers = 0,
+                    correctAnswers = 0;
 
                 foreach (KeyValuePair<string, bool[]> item in this.givenAnswers)
                 {
                     for (int i = 0; i < item.Value.Length; i++)
                     {
-                        totalAnwsers++;
-                        correctAnwsers += (item.Value[i] ? 1 : 0);
+                        totalAnswers++;
+                        correctAnswers += (item.Value[i] ? 1 : 0);
                     }
                 }
                 // The normal score is the share of correct answer flags over every stored answer
                 // flag. For example, 7 correct out of 10 gives 0.7. With no stored answers the
                 // division is 0/0.
-                this.progressData[0].ScoreNormal = ((float)correctAnwsers / (float)totalAnwsers);
+                this.progressData[0].ScoreNormal = ((float)correctAnswers / totalAnswers);
             }
         }
 
-        #region VRContol
+        #region VRControl
         private void VRTextHandler(string id)
         {
             // The id has the form "VR:intro:N" or "VR:start". The intro branch needs the third
@@ -413,9 +413,9 @@ namespace Valrolia.Controllers
                 UIController.GetInstance().SetScene(UIScene.VirtualReality);
             }
         }
-        #endregion VRContol
+        #endregion VRControl
 
-        private void OnAwnserClicked(string id)
+        private void OnAnswerClicked(string id)
         {
             int buttonNumber;
 
@@ -534,12 +534,12 @@ namespace Valrolia.Controllers
             }
         }
 
-        private void QuizController_OnSceneSwitch(UIScene uiScene, BaseUIScene arg1, System.Type arg2)
+        private void QuizController_OnSceneSwitch(UIScene uiScene, BaseUIScene sceneObject, System.Type type)
         {
-            if (uiScene == UIScene.Quiz && arg2 == typeof(Valrolia.UI.Scenes.Quiz))
+            if (uiScene == UIScene.Quiz && type == typeof(Valrolia.UI.Scenes.Quiz))
             {
                 Debug.Log("QUIZ for " + (string)this.currentTopic.topic);
-                this.uiQuiz = (Valrolia.UI.Scenes.Quiz)arg1;
+                this.uiQuiz = (Valrolia.UI.Scenes.Quiz)sceneObject;
                 // The back target is set to the main menu first. The later calls may replace it.
                 this.uiQuiz.AddBackButtonAction(backButtonHandler, "m");
                 // SetCore runs before SetStartScreenInfo, so the visible page is the intro.

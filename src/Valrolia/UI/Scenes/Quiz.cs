@@ -303,15 +303,15 @@ namespace Valrolia.UI.Scenes
         /// Each call appends one text answer and switches the view to the text answer list, hiding
         /// the picture list.
         /// </summary>
-        public void AddAnswer(Action<string> action, string actionID, string question)
+        public void AddAnswer(Action<string> action, string actionID, string answerText)
         {
-            GameObject go = Instantiate(textQuizAnswerPrefab.gameObject) as GameObject;
+            GameObject go = Instantiate(textQuizAnswerPrefab.gameObject);
             go.transform.SetParent(textAnswersContainer, false);
             go.SetActive(true);
-            TextQuizAnswer obj = go.GetComponent<TextQuizAnswer>();
+            TextQuizAnswer answer = go.GetComponent<TextQuizAnswer>();
             // The order of SceneObjects sets the answer index used by SetAnswerState.
-            SceneObjects.Add(obj);
-            obj.SetContent(action, actionID, question);
+            SceneObjects.Add(answer);
+            answer.SetContent(action, actionID, answerText);
             questioningContainer.SetActive(true);
             textAnswersContainer.gameObject.SetActive(true);
             imageAnswersContainer.gameObject.SetActive(false);
@@ -322,14 +322,14 @@ namespace Valrolia.UI.Scenes
         /// Same as the text overload, but shows the picture list and hides the text list; mixing
         /// both kinds in one question shows only the kind added last.
         /// </summary>
-        public void AddAnswer(Action<string> action, string actionID, Sprite question)
+        public void AddAnswer(Action<string> action, string actionID, Sprite answerImage)
         {
-            GameObject go = Instantiate(pictureQuizAnswerPrefab.gameObject) as GameObject;
+            GameObject go = Instantiate(pictureQuizAnswerPrefab.gameObject);
             go.transform.SetParent(imageAnswersContainer, false);
             go.SetActive(true);
-            PictureQuizAnswer obj = go.GetComponent<PictureQuizAnswer>();
-            SceneObjects.Add(obj);
-            obj.SetContent(action, actionID, question);
+            PictureQuizAnswer answer = go.GetComponent<PictureQuizAnswer>();
+            SceneObjects.Add(answer);
+            answer.SetContent(action, actionID, answerImage);
             questioningContainer.SetActive(true);
             textAnswersContainer.gameObject.SetActive(false);
             imageAnswersContainer.gameObject.SetActive(true);
