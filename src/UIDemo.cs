@@ -35,25 +35,25 @@ public class UIDemo : MonoBehaviour {
     /// <summary>
     /// Casts the scene to the type that matches the enum value; a mismatch throws.
     /// </summary>
-    private void Controller_OnSceneSwitch(UIScene arg1, BaseUIScene arg2, Type arg3)
+    private void Controller_OnSceneSwitch(UIScene newScene, BaseUIScene sceneObject, Type type)
     {
-        switch (arg1)
+        switch (newScene)
         {
             case UIScene.Main:
                 {
-                    Main instance = (Main)arg2;
+                    Main instance = (Main)sceneObject;
                     setupMainMenu(instance);
                     break;
                 }
             case UIScene.Quiz:
                 {
-                    Quiz instance = (Quiz)arg2;
+                    Quiz instance = (Quiz)sceneObject;
                     instance.AddBackButtonAction(onButton,"m");
                     break;
                 }
             case UIScene.StartScreen:
                 {
-                    StartScreen instance = (StartScreen)arg2;
+                    StartScreen instance = (StartScreen)sceneObject;
                     instance.Setup(onStartscreenClick);
                     break;
                 }

@@ -103,7 +103,7 @@ namespace Valrolia.Controllers
 
         }
 
-        /// <summary>1
+        /// <summary>
         /// <para>Builds the main menu based on the data in data controller.</para>
         /// </summary>
         private void PopulateMainUI()
@@ -149,7 +149,7 @@ namespace Valrolia.Controllers
                       dataSet.topicName,
                       dataSet.shortIntroduction,
                       dataSet.startButtonText,
-                      onStartButtonCicked,
+                      onStartButtonClicked,
                       dataSet.topicName.mTerm,
                       i == 0 || (progressData != null && progressData.unlocked), // unlocking ondition for the first enty and then do we use a boolean to unlock the task/ui option.
                       "Complete the previous learning experience to unlock.");
@@ -161,20 +161,20 @@ namespace Valrolia.Controllers
                      ScoreOverviewTitle,
                      ScoreOverviewExplaination,
                      ScoreOverviewButtonText,
-                     onStartButtonCicked,
+                     onStartButtonClicked,
                      "SPC:ScoreOverview!!",
                      true,
                      "Complete the previous learning experience to unlock.");
 
             // The Score Overview and Credits entries always pass true, so they are unlocked
             // whatever the progress is. Their ids carry the "SPC:" prefix, which
-            // onStartButtonCicked checks before treating an id as a topic term.
+            // onStartButtonClicked checks before treating an id as a topic term.
             mainUI.AddObject(
                     CreditBackground,
                      CreditTitle,
                      CreditExplaination,
                      CreditButtonText,
-                     onStartButtonCicked,
+                     onStartButtonClicked,
                      "SPC:Credits",
                      true,
                      "Complete the previous learning experience to unlock.");
@@ -187,7 +187,7 @@ namespace Valrolia.Controllers
         /// module is selected with the selectet data in the data conrtoller. Once the parameters are determined it moves on to switch the scene.</para>
         /// </summary>
         /// <param name="arg">Title of the clicked button</param>
-        private void onStartButtonCicked(string arg)
+        private void onStartButtonClicked(string arg)
         {
             // Switching between default scenes by buttontitle arg.
             if (arg == "SPC:ScoreOverview!!")

@@ -23,19 +23,19 @@ namespace Valrolia.Controllers
         private void Awake()
         {
             UIController uiController = UIController.GetInstance();
-            uiController.OnSceneSwitch += UiControler_OnSceneSwitch;
+            uiController.OnSceneSwitch += UiController_OnSceneSwitch;
             this.dataController = UIDataController.GetInstance();
         }
 
         /// <summary>unityCallback</summary>
         /// When the UIController changes the scene to be loaded.
-        private void UiControler_OnSceneSwitch(UIScene arg1, BaseUIScene arg2, Type arg3)
+        private void UiController_OnSceneSwitch(UIScene newScene, BaseUIScene sceneObject, Type type)
         {
             // The scene is checked only by enum, not by type. The cast below assumes that a
             // ScoreOverview switch always carries a ScoreOverview object.
-            if (arg1 == UIScene.ScoreOverview)
+            if (newScene == UIScene.ScoreOverview)
             {
-                this.scoreUI = (ScoreOverview)arg2;
+                this.scoreUI = (ScoreOverview)sceneObject;
                 scoreUI.ClearScene();
 
                 scoreUI.SetOverviewButon(onOverviewClicked, string.Empty);
@@ -87,19 +87,19 @@ namespace Valrolia.Controllers
 
             // The total score is the mean of the best scores. For example, 1.0, 0.5 and 0 give
             // 0.5. With no progress entries it is 0.
-            scoreUI.SetStaticValues(pData.Length > 0 ? (totalScore) / pData.Length : 0, coinsTotal);
+            scoreUI.SetStaticValues(pData.Length > 0 ? totalScore / pData.Length : 0, coinsTotal);
 
-            var types = scoreUI.GetComponentsInChildren<LayoutGroup>();
+            var layoutGroups = scoreUI.GetComponentsInChildren<LayoutGroup>();
 
-            for (int i = 0; i < types.Length; i++)
+            for (int i = 0; i < layoutGroups.Length; i++)
             {
-                LayoutRebuilder.ForceRebuildLayoutImmediate(types[i].transform as RectTransform);
+                LayoutRebuilder.ForceRebuildLayoutImmediate(layoutGroups[i].transform as RectTransform);
             }
             // The layout groups are rebuilt a second time. Removing the second pass may leave
             // nested groups sized wrongly.
-            for (int i = 0; i < types.Length; i++)// doubble force the layoutgroup because of bugs
+            for (int i = 0; i < layoutGroups.Length; i++)// doubble force the layoutgroup because of bugs
             {
-                LayoutRebuilder.ForceRebuildLayoutImmediate(types[i].transform as RectTransform);
+                LayoutRebuilder.ForceRebuildLayoutImmediate(layoutGroups[i].transform as RectTransform);
             }
         }
 

@@ -38,27 +38,27 @@ namespace Valrolia.Controllers
             UIDataController.GetInstance().OnDataSetSelected += this.TaskCompleteScreenControler_OnDataSetSelected;
         }
 
-        private void TaskCompleteScreenControler_OnDataSetSelected(UIDataSet arg1, ProgressData arg2)
+        private void TaskCompleteScreenControler_OnDataSetSelected(UIDataSet uiDataSet, ProgressData progressData)
         {
-            this.uiDataSet = arg1;
-            this.progressData = arg2;
+            this.uiDataSet = uiDataSet;
+            this.progressData = progressData;
         }
 
-        private void UiController_OnSceneSwitch(UIScene arg1, BaseUIScene arg2, System.Type arg3)
+        private void UiController_OnSceneSwitch(UIScene newScene, BaseUIScene sceneObject, System.Type type)
         {
-            if (arg1 == UIScene.TaskComplete && arg3 == typeof(TaskCompleteScreen))
+            if (newScene == UIScene.TaskComplete && type == typeof(TaskCompleteScreen))
             {
                 this.enabled = true;
                 UIDataController dataController = UIDataController.GetInstance();
 
                 // The completion screen uses the last exercise entry's score, written by the quiz
                 // for this run.
-                float finalRoundedScore = this.progressData[this.progressData.Length - 1].ScoreNormal;
+                float finalScore = this.progressData[this.progressData.Length - 1].ScoreNormal;
                 // The score is rounded to steps of 0.2 to look up the text. For example, 0.7
                 // becomes 0.8. A score above 0 that rounds to 0, such as 0.05, is raised to 0.2,
                 // so any correct answer gets the lowest positive text.
-                float roundedScore = Mathf.Round(finalRoundedScore * 5f) / 5f;
-                roundedScore = (roundedScore == 0 && finalRoundedScore > 0) ? 0.20f : roundedScore;
+                float roundedScore = Mathf.Round(finalScore * 5f) / 5f;
+                roundedScore = (roundedScore == 0 && finalScore > 0) ? 0.20f : roundedScore;
                 PreformanceTextData.TextData preformanceData = dataController.preformanceText[roundedScore];
                 PreformanceTextData preformanceText = dataController.preformanceText;
 
@@ -72,7 +72,7 @@ namespace Valrolia.Controllers
                 // The "last" id then makes Next open the score overview.
                 bool isLast = dataController.UIDataSets[dataController.UIDataSets.Length - 1].topicName.mTerm == dataController.currentDataSet.topicName.mTerm;
 
-                this.CompletionUI = (TaskCompleteScreen)arg2;
+                this.CompletionUI = (TaskCompleteScreen)sceneObject;
                 this.CompletionUI.Setup(
                     this.uiDataSet.topicName,
                     this.preformanceHeader,

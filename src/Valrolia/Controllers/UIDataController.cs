@@ -219,7 +219,7 @@ namespace Valrolia.Controllers
             for (int i = 0; i < UIDataSets.Length; i++)
             {
                 UIDataSet data = UIDataSets[i];
-                bool exisits = false;
+                bool exists = false;
                 // Uses saveData.progressData directly, so this needs the list to exist already, as
                 // Load or the progressData getter ensure.
                 for (int j = 0; j < saveData.progressData.Count; j++)
@@ -227,14 +227,14 @@ namespace Valrolia.Controllers
                     ProgressData progData = saveData.progressData[j];
                     if (progData.topicName == data.topicName.mTerm)
                     {
-                        exisits = true;
+                        exists = true;
                         progData.unlocked = true;
                     }
                 }
 
                 // Topics with no saved entry are created unlocked and completed; existing entries
                 // are unlocked.
-                if (!exisits)
+                if (!exists)
                 {
                     saveData.progressData.Add(new ProgressData(data.topicName.mTerm));
 

@@ -10,7 +10,7 @@ namespace Valrolia.Controllers
     public class VRControler : MonoBehaviour
     {
         VirtualReality vrScene;
-        UIScene last;
+        UIScene lastScene;
 
         UIData.UIDataSet currentUIDataset;
 
@@ -26,16 +26,16 @@ namespace Valrolia.Controllers
             Exercises.VR.Player.Instance.ScoreOverView.onRepeat += RepeatVR;
         }
 
-        private void VRControler_OnDataSetSelected(UIData.UIDataSet arg1, UIData.ProgressData arg2)
+        private void VRControler_OnDataSetSelected(UIData.UIDataSet uiDataSet, UIData.ProgressData progressData)
         {
-            currentUIDataset = arg1;
+            currentUIDataset = uiDataSet;
         }
 
-        private void VRControler_OnSceneSwitch(UIScene arg1, BaseUIScene arg2, Type arg3)
+        private void VRControler_OnSceneSwitch(UIScene newScene, BaseUIScene sceneObject, Type type)
         {
-            if (arg1 == UIScene.VirtualReality)
+            if (newScene == UIScene.VirtualReality)
             {
-                vrScene = (VirtualReality)arg2;
+                vrScene = (VirtualReality)sceneObject;
                 // Handlers are added on every entry to the VR scene; this relies on each entry
                 // bringing a new scene object.
                 vrScene.Backbutton.OnClicked += Backbutton_OnClicked;
@@ -49,7 +49,7 @@ namespace Valrolia.Controllers
             {
                 //unsuscribe not needed, because the scene got redmoved anyway
             }
-            last = arg1;
+            lastScene = newScene;
         }
 
         private void VRScene_360ModeButtonPressed(string s)
@@ -102,35 +102,34 @@ namespace Valrolia.Controllers
 
         IEnumerator StartVR()
         {
-            Exercises.BaseExercise be = null;
-            be = ExerciseController.Instance.GetExercise(currentUIDataset.VRExerciseLinkedID);
+            Exercises.BaseExercise exercise = ExerciseController.Instance.GetExercise(currentUIDataset.VRExerciseLinkedID);
             Exercises.VR.Player.Instance.ResetCameraRotations();
 
-            if (be)
+            if (exercise)
             {
                 // Removed before they are added, so repeated starts with the same exercise keep
                 // one subscription each.
-                be.Started -= B_Started;
-                be.Started += B_Started;
-                be.Stopped -= B_Stopped;
-                be.Stopped += B_Stopped;
+                exercise.Started -= Exercise_Started;
+                exercise.Started += Exercise_Started;
+                exercise.Stopped -= Exercise_Stopped;
+                exercise.Stopped += Exercise_Stopped;
                 yield return Util.VRHelper.StartVR();
-                int x = 0;
-                // A non-numeric ID leaves x at 0.
-                int.TryParse(currentUIDataset.VRExerciseLinkedID, out x);
-                ExerciseController.Instance.currentExercise = x;
-                ExerciseController.Instance.OpenExercise(be);
+                int exerciseIndex = 0;
+                // A non-numeric ID leaves the index at 0.
+                int.TryParse(currentUIDataset.VRExerciseLinkedID, out exerciseIndex);
+                ExerciseController.Instance.currentExercise = exerciseIndex;
+                ExerciseController.Instance.OpenExercise(exercise);
                 UIController.GetInstance().toggleCanvas(false);
                 yield return new WaitForSeconds(1);
             }
         }
 
-        private void B_Stopped(object sender, EventArgs e)
+        private void Exercise_Stopped(object sender, EventArgs e)
         {
             Exercises.VR.Player.Instance.EnableEndscreen();
         }
 
-        private void B_Started(object sender, EventArgs e)
+        private void Exercise_Started(object sender, EventArgs e)
         {
         }
 

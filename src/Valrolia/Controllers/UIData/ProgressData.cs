@@ -96,29 +96,29 @@ namespace Valrolia.Controllers.UIData
             /// Behaves like a dictionary kept as a list of entries; the getter returns null for an
             /// unknown key and the setter replaces or appends.
             /// </summary>
-            public bool[] this[string index]
+            public bool[] this[string key]
             {
                 get
                 {
-                    int id = FindIndex(index);
-                    if (id != -1)
+                    int index = FindIndex(key);
+                    if (index != -1)
                     {
-                        return quizState[id].value;
+                        return quizState[index].value;
                     }
                     return null;
                 }
                 set
                 {
-                    int id = FindIndex(index);
-                    if (id != -1)
+                    int index = FindIndex(key);
+                    if (index != -1)
                     {
                         // The entry is a struct, so it is rebuilt and written back rather than
                         // edited in place.
-                        quizState[id] = new QuizDictonaryEntry(index, value);
+                        quizState[index] = new QuizDictonaryEntry(key, value);
                     }
                     else
                     {
-                        quizState.Add(new QuizDictonaryEntry(index, value));
+                        quizState.Add(new QuizDictonaryEntry(key, value));
                     }
                 }
             }

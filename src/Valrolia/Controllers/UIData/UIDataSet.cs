@@ -20,10 +20,6 @@ namespace Valrolia.Controllers.UIData
 
         public Sprite backgroundImage;
 
-        /// <summary>
-        /// Score fraction from 0 to 1; the field sits under the "Quiz Data" header because two
-        /// headers are stacked.
-        /// </summary>
         public QuizQuestionCategorie quizData;
 
         [Header("VR")]
@@ -35,6 +31,10 @@ namespace Valrolia.Controllers.UIData
         [Header("Task Complete")]
 
         [Header("Quiz Data")]
+        /// <summary>
+        /// Score fraction from 0 to 1; the field sits under the "Quiz Data" header because two
+        /// headers are stacked.
+        /// </summary>
         [Range(0, 1)]
         public float thresholdValue = 0.4f;
 
