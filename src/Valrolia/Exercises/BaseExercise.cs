@@ -31,7 +31,7 @@ namespace Valrolia.Exercises
         [SerializeField]
         private int numberOfInterruptions;
 
-        protected int _numberOfInterruptions => numberOfInterruptions;
+        protected int NumberOfInterruptions => numberOfInterruptions;
 
         protected int RemainingInterruptions { get; private set; }
 
@@ -190,7 +190,7 @@ namespace Valrolia.Exercises
             OnPause(false);
         }
 
-        private void Addinterruptions()
+        private void AddInterruptions()
         {
             float explanationDuration = 5;
             float epsilon = 5;
@@ -248,8 +248,8 @@ namespace Valrolia.Exercises
                 Debug.Log(((int)timePast) + ": customer interrupt!");
 
 
-                var pos = Player.Instance.CurrentPosition;
-                var customerPoint = pos.Neighbours.Where(n => n is CustomerPoint).FirstOrDefault();
+                var playerPoint = Player.Instance.CurrentPosition;
+                var customerPoint = playerPoint.Neighbours.Where(n => n is CustomerPoint).FirstOrDefault();
                 Vector3 customerPos;
                 if (customerPoint)
                 {
@@ -257,21 +257,21 @@ namespace Valrolia.Exercises
                 }
                 else
                 {
-                    var playerPos = pos.transform.position;
+                    var playerPos = playerPoint.transform.position;
                     // With no customer point, the customer is placed halfway to the first
                     // neighbour and offset sideways; this requires at least one neighbour.
-                    var p1 = pos.Neighbours.First().transform.position;
+                    var neighbourPos = playerPoint.Neighbours.First().transform.position;
 
-                    var side1 = p1 - playerPos;
+                    var toNeighbour = neighbourPos - playerPos;
 
                     // Rotates the direction 90 degrees in the horizontal plane to get the sideways
                     // offset.
-                    var side2 = new Vector3(side1.z, 0, -side1.x).normalized;
+                    var sideways = new Vector3(toNeighbour.z, 0, -toNeighbour.x).normalized;
 
-                    customerPos = playerPos + 0.5f * side1 + 0.5f * side2;
+                    customerPos = playerPos + 0.5f * toNeighbour + 0.5f * sideways;
                 }
 
-                var c = Instantiate(customer, customerPos, Quaternion.identity);
+                Instantiate(customer, customerPos, Quaternion.identity);
             }
         }
 
@@ -284,7 +284,7 @@ namespace Valrolia.Exercises
 
             // Interruptions are planned before the countdown, but the clock only starts
             // afterwards, so their times count from the end of the countdown.
-            Addinterruptions();
+            AddInterruptions();
 
             Prepare();
             Player.Instance.PlayBGM(backGroundMusic);
@@ -359,8 +359,8 @@ namespace Valrolia.Exercises
             }
 
             // Hides the countdown clock once the loop ends, whatever stopped it.
-            const float hackDuration = 10;
-            Player.Instance.PlayerUI.CheckForCountDown(false, 0, hackDuration);
+            const float countdownDuration = 10;
+            Player.Instance.PlayerUI.CheckForCountDown(false, 0, countdownDuration);
         }
     } 
 }

@@ -10,7 +10,7 @@ namespace Valrolia.Exercises
 {
     /// <summary>
     /// A customer that interrupts the active exercise with one multiple-choice question; the
-    /// trainee has timeToAnwser seconds to start helping, otherwise the ignore penalties apply.
+    /// trainee has timeToAnswer seconds to start helping, otherwise the ignore penalties apply.
     /// </summary>
     public class CustomerBehaviour : MonoBehaviour
     {
@@ -77,10 +77,10 @@ namespace Valrolia.Exercises
         [SerializeField]
         private AudioClip failedClip;
 
-        private bool startedhelp = false;
+        private bool startedHelp = false;
         private bool destroyed = false;
 
-        private float timeToAnwser = 10;
+        private float timeToAnswer = 10;
         private float timeToDestroy = 5;
         /// <summary>
         /// Upper bound on how long a customer object lives: 10 seconds to react plus 5 seconds
@@ -90,7 +90,7 @@ namespace Valrolia.Exercises
         {
             get
             {
-                return timeToAnwser + timeToDestroy;
+                return timeToAnswer + timeToDestroy;
             }
         }
         /// <summary>
@@ -111,7 +111,7 @@ namespace Valrolia.Exercises
 
             Player.Instance.PlayerUI.AddMessage(customerNeedsHelp);
             // The timeout starts at once; StartHelp only stops it from acting by setting
-            // startedhelp, it does not stop the coroutine.
+            // startedHelp, it does not stop the coroutine.
             StartCoroutine(TimeoutAsync());
         }
         /// <summary>
@@ -120,7 +120,7 @@ namespace Valrolia.Exercises
         /// </summary>
         public void StartHelp()
         {
-            if (!startedhelp && !destroyed)
+            if (!startedHelp && !destroyed)
             {
                 // The exercise clock stops while the question is open; Answer resumes it.
                 ExerciseController.Instance.ActiveExercise.Pause();
@@ -129,17 +129,17 @@ namespace Valrolia.Exercises
                 startPanel.SetActive(false);
                 questionPanel.SetActive(true);
 
-                startedhelp = true;
+                startedHelp = true;
             }
         }
         /// <summary>
-        /// Applies the ignore penalties only if StartHelp was never called within timeToAnwser
+        /// Applies the ignore penalties only if StartHelp was never called within timeToAnswer
         /// seconds.
         /// </summary>
         private IEnumerator TimeoutAsync()
         {
-            yield return new WaitForSeconds(timeToAnwser);
-            if (!startedhelp)
+            yield return new WaitForSeconds(timeToAnswer);
+            if (!startedHelp)
             {
                 startPanel.SetActive(false);
                 questionPanel.SetActive(false);
@@ -148,7 +148,7 @@ namespace Valrolia.Exercises
 
                 // UnmaskTime and AddPoints receive the configured values as they are, so penalties
                 // need to be set as negative numbers in the inspector if they should subtract.
-                ExerciseController.Instance.ActiveExercise.UnmaskTime((int)ignoreTimePenalty);
+                ExerciseController.Instance.ActiveExercise.UnmaskTime(ignoreTimePenalty);
                 ExerciseController.Instance.ActiveExercise.AddPoints(ignoreScorePenalty);
 
                 yield return DestroyAsync();
@@ -165,14 +165,14 @@ namespace Valrolia.Exercises
             // wrongAnswers[0] and [1] in order, so wrongAnswers needs at least two entries and
             // answerFields at least three.
             int correctIndex = Random.Range(0, 3);
-            int j = 0;
+            int wrongIndex = 0;
             for (int i = 0; i < 3; i++)
             {
                 Text text = answerFields[i].GetComponentInChildren<Text>();
                 // Captured per iteration so each button's listener keeps its own value rather than
                 // the last one.
                 bool correct = i == correctIndex;
-                text.text = correct ? question.correctAnswer : question.wrongAnswers[j++];
+                text.text = correct ? question.correctAnswer : question.wrongAnswers[wrongIndex++];
 
                 // Listeners are added, never removed, so a re-enabled customer would stack extra
                 // Answer calls on each button.
@@ -191,7 +191,7 @@ namespace Valrolia.Exercises
             succesPanel.SetActive(correct);
             failedPanel.SetActive(!correct);
 
-            ExerciseController.Instance.ActiveExercise.UnmaskTime(correct ? (int)successTimeReward : failedTimePenalty);
+            ExerciseController.Instance.ActiveExercise.UnmaskTime(correct ? successTimeReward : failedTimePenalty);
             ExerciseController.Instance.ActiveExercise.AddPoints(correct ? successScoreReward : failedScorePenalty);
 
             ExerciseController.Instance.ActiveExercise.Resume();

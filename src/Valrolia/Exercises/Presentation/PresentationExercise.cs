@@ -43,11 +43,11 @@ namespace Valrolia.Exercises.Presentation
             foreach (PresentationItem item in items)
             {
                 item.SetState(true);
-                var eventTrigger = new UnityEngine.EventSystems.EventTrigger.Entry();
-                eventTrigger.eventID = UnityEngine.EventSystems.EventTriggerType.PointerClick;
-                eventTrigger.callback.AddListener((e) => { SelectPresentationItem(item); });
+                var clickEntry = new UnityEngine.EventSystems.EventTrigger.Entry();
+                clickEntry.eventID = UnityEngine.EventSystems.EventTriggerType.PointerClick;
+                clickEntry.callback.AddListener((e) => { SelectPresentationItem(item); });
 
-                item.GetComponent<UnityEngine.EventSystems.EventTrigger>().triggers.Add(eventTrigger);
+                item.GetComponent<UnityEngine.EventSystems.EventTrigger>().triggers.Add(clickEntry);
             }
         }
         protected override void Prepare()
@@ -114,18 +114,18 @@ namespace Valrolia.Exercises.Presentation
             }
             // For example, with 8 errors, scoreAward 100 and 4 interruptions this needs 400 + 1000
             // = 1400 points and at most one error left.
-            if (CurrentScore >= errors / 2f * scoreAward + (_numberOfInterruptions / 2f) * 500f && ErrorsRemaining <= 1)
+            if (CurrentScore >= errors / 2f * scoreAward + (NumberOfInterruptions / 2f) * 500f && ErrorsRemaining <= 1)
             {
                 progress = 0.8f;
             }
-            if (CurrentScore >= errors * scoreAward + _numberOfInterruptions * 500  && ErrorsRemaining <= 0)
+            if (CurrentScore >= errors * scoreAward + NumberOfInterruptions * 500  && ErrorsRemaining <= 0)
             {
                 progress = 1;
             }
 
             UIDataController.GetInstance().currentProgressData.ExerciseScoreData.Add(new ProgressData.QuizSaveAbleState(progress, CurrentScore, CurrentScore));
-            ProgressData dataset = UIDataController.GetInstance().currentProgressData;
-            dataset.completed = dataset.bestNormalScore >= UIDataController.GetInstance().currentDataSet.thresholdValue;
+            ProgressData progressData = UIDataController.GetInstance().currentProgressData;
+            progressData.completed = progressData.bestNormalScore >= UIDataController.GetInstance().currentDataSet.thresholdValue;
         }
 
         private void SelectPresentationItem(PresentationItem item)

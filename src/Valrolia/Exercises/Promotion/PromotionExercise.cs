@@ -87,7 +87,7 @@ namespace Valrolia.Exercises.Promotion
         private GridTarget[,] grid;
         protected override void Prepare()
         {
-            InitialzeGrid(gridWidth, gridHeight);
+            InitializeGrid(gridWidth, gridHeight);
         }
 
         protected override void OnStart()
@@ -130,8 +130,8 @@ namespace Valrolia.Exercises.Promotion
             }
 
             UIDataController.GetInstance().currentProgressData.ExerciseScoreData.Add(new ProgressData.QuizSaveAbleState(progress, CurrentScore, CurrentScore));
-            ProgressData dataset = UIDataController.GetInstance().currentProgressData;
-            dataset.completed = dataset.bestNormalScore >= UIDataController.GetInstance().currentDataSet.thresholdValue;
+            ProgressData progressData = UIDataController.GetInstance().currentProgressData;
+            progressData.completed = progressData.bestNormalScore >= UIDataController.GetInstance().currentDataSet.thresholdValue;
 
         }
 
@@ -139,7 +139,7 @@ namespace Valrolia.Exercises.Promotion
         /// Cell local positions step by cellSize from the bottom left corner, for example cell (2,
         /// 1) with cellSize 0.5 is at (1, 0.5, 0).
         /// </summary>
-        private void InitialzeGrid(int _x, int _y)
+        private void InitializeGrid(int _x, int _y)
         {
             grid = new GridTarget[_x, _y];
             for (int x = 0; x < _x; x++)
@@ -174,7 +174,7 @@ namespace Valrolia.Exercises.Promotion
             }
         }
 
-        private void SpawnNewproduct()
+        private void SpawnNewProduct()
         {
             if (currentProduct != null)
             {
@@ -209,7 +209,7 @@ namespace Valrolia.Exercises.Promotion
             {
                 return;
             }
-            currentProduct.Rotateproduct();
+            currentProduct.RotateProduct();
         }
 
         public void DiscardProduct()
@@ -220,7 +220,7 @@ namespace Valrolia.Exercises.Promotion
                 currentProduct = null;
             }
 
-            SpawnNewproduct();
+            SpawnNewProduct();
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace Valrolia.Exercises.Promotion
             if (currentProduct == null)
             {
                 Debug.LogError("currentproduct is null");
-                SpawnNewproduct();
+                SpawnNewProduct();
                 return;
             }
 
@@ -256,7 +256,7 @@ namespace Valrolia.Exercises.Promotion
             {
                 Debug.LogWarning("This Colum is full, plz make sure that this colum becomes unselectable");
                 Destroy(currentProduct.gameObject);
-                SpawnNewproduct();
+                SpawnNewProduct();
                 return;
             }
 
@@ -278,9 +278,9 @@ namespace Valrolia.Exercises.Promotion
                 };
             }
 
-            // Cleared before spawning so SpawnNewproduct does not destroy the product just placed.
+            // Cleared before spawning so SpawnNewProduct does not destroy the product just placed.
             currentProduct = null;
-            SpawnNewproduct();
+            SpawnNewProduct();
 
             if (IsGridFull())
             {
@@ -324,7 +324,7 @@ namespace Valrolia.Exercises.Promotion
         private void StartRound()
         {
             UnmaskTime(roundData[currentRound].extraSeconds);
-            SpawnNewproduct();
+            SpawnNewProduct();
         }
 
         /// <summary>
@@ -352,19 +352,19 @@ namespace Valrolia.Exercises.Promotion
 
         private IEnumerator ClearRowsAsync()
         {
-            int index = 0;
+            int rowsCleared = 0;
             // Keeps clearing while the bottom row stays full after each shift down.
             while (IsRowFull(0))
             {
                 Player.Instance.PlayOneShot(SuccessClip);
-                StartCoroutine(ShowScoreEffects(index));
+                StartCoroutine(ShowScoreEffects(rowsCleared));
                 AddPoints(rowAward);
                 yield return ClearRowAsync();
                 yield return new WaitForSeconds(0.2f);
-                index++;
+                rowsCleared++;
             }
 
-            Debug.LogFormat("Cleared {0} rows", index);
+            Debug.LogFormat("Cleared {0} rows", rowsCleared);
 
             // After the last round in roundData the exercise ends instead of resuming.
             if (++currentRound >= roundData.Count)
@@ -395,15 +395,15 @@ namespace Valrolia.Exercises.Promotion
             {
                 for (int x = gridWidth - 1; x >= 0; x--)
                 {
-                    PromotionProduct p = grid[x, y + 1].assignedProduct;
+                    PromotionProduct product = grid[x, y + 1].assignedProduct;
 
-                    if (!p)
+                    if (!product)
                     {
                         continue;
                     }
 
                     grid[x, y + 1].assignedProduct = null;
-                    p.PlaceObject(grid[x, y], p.transform);
+                    product.PlaceObject(grid[x, y], product.transform);
                 }
                 yield return null;
             }
@@ -419,11 +419,11 @@ namespace Valrolia.Exercises.Promotion
             // Rows beyond the configured spawn points reuse the last one.
             row = Mathf.Min(row, rowScoreEffectSpawnPoints.Count - 1);
 
-            foreach (Transform t in rowScoreEffectSpawnPoints[row].transform)
+            foreach (Transform spawnPoint in rowScoreEffectSpawnPoints[row].transform)
             {
                 yield return new WaitForSeconds(Random.value * 0.1f);
 
-                Instantiate(RewardPrefab, t);
+                Instantiate(RewardPrefab, spawnPoint);
             }
         }
     }

@@ -15,7 +15,7 @@ namespace Valrolia.Exercises.Promotion
         /// Y angles in degrees for each rotation state. SetData snaps to these angles and
         /// RotateTowardsAngle eases towards them.
         /// </summary>
-        private Dictionary<ProductRotationState, float> rotationFloats = new Dictionary<ProductRotationState, float>
+        private Dictionary<ProductRotationState, float> rotationAngles = new Dictionary<ProductRotationState, float>
         {
             {ProductRotationState.Correct, 0},
             {ProductRotationState.TwistedLeft, 90},
@@ -43,7 +43,7 @@ namespace Valrolia.Exercises.Promotion
         public event System.Action PlacedCorrectly;
         public event System.Action<string> PlacedIncorrectly;
 
-        private GridTarget mytarget;
+        private GridTarget target;
         private PromotionExercise manager;
 
         /// <summary>
@@ -57,14 +57,14 @@ namespace Valrolia.Exercises.Promotion
             rotationState = _rotState;
             placed = _placed;
 
-            transform.rotation = Quaternion.Euler(0, rotationFloats[_rotState], 0);
+            transform.rotation = Quaternion.Euler(0, rotationAngles[_rotState], 0);
         }
 
         /// <summary>
         /// Moves the state forward first, so a click during a running turn aims at the newest
         /// state. The old routine is stopped so two lerps never fight over the rotation.
         /// </summary>
-        public void Rotateproduct()
+        public void RotateProduct()
         {
             rotationState = rotationState.Next();
             if (rotationRoutine != null)
@@ -89,7 +89,7 @@ namespace Valrolia.Exercises.Promotion
                 placedCorrectly = true;
             }
 
-            mytarget = _target;
+            target = _target;
             placed = true;
             // The distance from the spawn point to the target's world position sets how long the
             // fall lasts.
@@ -116,7 +116,7 @@ namespace Valrolia.Exercises.Promotion
             {
                 timer += 3 * Time.deltaTime;
                 transform.rotation = Quaternion.Lerp(transform.rotation,
-                        Quaternion.Euler(0, rotationFloats[_state], 0), timer);
+                        Quaternion.Euler(0, rotationAngles[_state], 0), timer);
                 yield return null;
             }
         }
@@ -126,15 +126,15 @@ namespace Valrolia.Exercises.Promotion
             float timer = 0;
             // Fall time from d = ½·g·t², with d halved: t = sqrt(d / 0.5 / g). For example, d = 2
             // gives sqrt(2 / 0.5 / 9.80665) ≈ 0.64 s.
-            float droptime = Mathf.Pow(_dropDistance / 0.5f / 9.80665f,0.5f);
+            float dropTime = Mathf.Pow(_dropDistance / 0.5f / 9.80665f,0.5f);
             
                 
             while (timer < 1)
             {
-                timer += Time.deltaTime / droptime;
+                timer += Time.deltaTime / dropTime;
                 timer = Mathf.Clamp01(timer);
                 // Free-fall offset below the local origin. It grows up to ½·g·droptime².
-                var yPosition = -( 0.5f * 9.80665f * Mathf.Pow(timer * droptime, 2));
+                var yPosition = -( 0.5f * 9.80665f * Mathf.Pow(timer * dropTime, 2));
                 Debug.Log(yPosition);
                 transform.localPosition = new Vector3(transform.localPosition.x,yPosition, transform.localPosition.z);
                 yield return null;
@@ -152,7 +152,7 @@ namespace Valrolia.Exercises.Promotion
                 PlacedCorrectly?.Invoke();
                 // Snaps to the exact grid position, so the end of the fall curve leaves no
                 // leftover offset.
-                transform.position = manager.GridBottomLeftCorner.position + mytarget.localPosition;
+                transform.position = manager.GridBottomLeftCorner.position + target.localPosition;
             }
         }
     }

@@ -33,11 +33,11 @@ namespace Valrolia.Exercises.Signage
         private SignageProduct[] products;
         private List<SignageProduct> productsToLabel = new List<SignageProduct>();
         /// <summary>
-        /// Null when IDIndex has run past the list. Displays read this every frame.
+        /// Null when activeProductIndex has run past the list. Displays read this every frame.
         /// </summary>
-        public SignageProduct ActiveProduct => productsToLabel.Count > IDIndex ? productsToLabel[IDIndex] : null;
+        public SignageProduct ActiveProduct => productsToLabel.Count > activeProductIndex ? productsToLabel[activeProductIndex] : null;
 
-        private int IDIndex;
+        private int activeProductIndex;
         private int currentStageIndex;
 
         /// <summary>
@@ -109,14 +109,13 @@ namespace Valrolia.Exercises.Signage
                 }
 
                 currentStage = stages[currentStageIndex];
-                IDIndex = 0;
+                activeProductIndex = 0;
                 UnmaskTime(currentStage.SecondsAdded);
 
                 products = currentStage.GetComponentsInChildren<SignageProduct>(true);
                 // Discounts of an earlier run are cleared, so only this run's picks are discounts.
                 foreach (var _product in products) _product.IsDiscountProduct = false;
-                var usedInAssignment = new List<SignageProduct>();
-                usedInAssignment = products.Where(o => o.UsedInAssignment).ToList();
+                var usedInAssignment = products.Where(o => o.UsedInAssignment).ToList();
 
                 productsToLabel = new List<SignageProduct>();
                 var amountOfDiscountsAdded = 0;
@@ -124,15 +123,15 @@ namespace Valrolia.Exercises.Signage
                 // removes each pick, so no product is picked twice.
                 for (int i = 0; i < currentStage.MissingTags; i++)
                 {
-                    var currentproduct = usedInAssignment.RemoveRandom();
+                    var currentProduct = usedInAssignment.RemoveRandom();
 
                     if (amountOfDiscountsAdded < currentStage.AmountOfDiscounts)
                     {
-                        currentproduct.IsDiscountProduct = true;
+                        currentProduct.IsDiscountProduct = true;
                         amountOfDiscountsAdded++;
                     }
 
-                    productsToLabel.Add(currentproduct);
+                    productsToLabel.Add(currentProduct);
                 }
 
                 // Every tag is turned on first, so the hidden set below is exactly
@@ -182,15 +181,15 @@ namespace Valrolia.Exercises.Signage
                     Instantiate(RewardPrefab, ActiveProduct.TagObject.transform);
                     AddPoints(scoreAward);
 
-                    var fly = Instantiate(stickerGunPrefab, Camera.main.transform.position,
+                    var sticker = Instantiate(stickerGunPrefab, Camera.main.transform.position,
                         Camera.main.transform.rotation);
-                    fly.GetComponent<StickerGun>().SetTarget(_product);
+                    sticker.GetComponent<StickerGun>().SetTarget(_product);
                     _product.StickTag();
 
-                    IDIndex++;
+                    activeProductIndex++;
 
                     // Finishing the last label of a stage moves straight on to the next stage.
-                    if (IDIndex >= productsToLabel.Count)
+                    if (activeProductIndex >= productsToLabel.Count)
                     {
                         currentStageIndex++;
                         PrepareNewStage();
@@ -217,9 +216,9 @@ namespace Valrolia.Exercises.Signage
                         hit.point = _product.transform.position;
                     }
 
-                    var fly = Instantiate(stickerGunPrefab, Camera.main.transform.position,
+                    var sticker = Instantiate(stickerGunPrefab, Camera.main.transform.position,
                         Camera.main.transform.rotation);
-                    fly.GetComponent<StickerGun>().SetTarget(_product, hit.point, ActiveProduct);
+                    sticker.GetComponent<StickerGun>().SetTarget(_product, hit.point, ActiveProduct);
 
                     VR.Player.Instance.PlayerUI.AddMessage(feedback);
                     VR.Player.Instance.PlayOneShot(FailureClip);

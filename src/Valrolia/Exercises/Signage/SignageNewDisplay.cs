@@ -37,7 +37,7 @@ namespace Valrolia.Exercises.Signage
                 // while 2.05 shows 2 and 05.
                 priceBehindComma.text = Mathf.RoundToInt(100 * (exercise.ActiveProduct.Price - Mathf.Floor(exercise.ActiveProduct.Price))).ToString("00");
 
-                labelRenderer.material.mainTexture = exercise.ActiveProduct.IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0] as Texture;
+                labelRenderer.material.mainTexture = exercise.ActiveProduct.IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0];
                 foreach (var text in allTextComponents)
                 {
                     text.color = exercise.ActiveProduct.IsDiscountProduct ? Color.white : Color.black;

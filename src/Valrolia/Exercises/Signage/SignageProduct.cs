@@ -80,7 +80,7 @@ namespace Valrolia.Exercises.Signage
         public void TurnOnTag()
         {
             tagObject.SetActive(true);
-            labelRenderer.material.mainTexture = IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0] as Texture;
+            labelRenderer.material.mainTexture = IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0];
             foreach (var text in allTextComponents)
             {
                 text.color = IsDiscountProduct ? Color.white : Color.black;

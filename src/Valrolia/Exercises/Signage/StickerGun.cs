@@ -12,8 +12,8 @@ namespace Valrolia.Exercises.Signage
     /// </summary>
     public class StickerGun : MonoBehaviour
     {
-        private Vector3 cachedTransform;
-        private Vector3 cachedTargetVec;
+        private Vector3 cachedPosition;
+        private Vector3 targetPosition;
         private Transform target;
         private Vector3 velocity;
         private Vector3 velocityDown;
@@ -30,19 +30,19 @@ namespace Valrolia.Exercises.Signage
 
         private void Start()
         {
-            cachedTransform = transform.position;
+            cachedPosition = transform.position;
             StartCoroutine(FlyToTarget());
         }
 
         public void SetTarget(SignageProduct _target)
         {
             target = _target.TagObject.transform;
-            cachedTargetVec = target.position;
+            targetPosition = target.position;
             productname.text = _target.ProductID;
             pricetag.text = Mathf.FloorToInt(_target.Price).ToString();
             pricetagBehindComma.text =
                 Mathf.RoundToInt(100 * (_target.Price - Mathf.Floor(_target.Price))).ToString("00");
-            labelRenderer.material.mainTexture = _target.IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0] as Texture;
+            labelRenderer.material.mainTexture = _target.IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0];
             foreach (var text in allTextComponents)
             {
                 text.color = _target.IsDiscountProduct ? Color.white : Color.black;
@@ -53,19 +53,19 @@ namespace Valrolia.Exercises.Signage
         /// For a wrong pick, the label shows the active product's data. The pick is used only to
         /// check that the target still exists.
         /// </summary>
-        public void SetTarget(SignageProduct _target, Vector3 _hitPos, SignageProduct _currentproduct)
+        public void SetTarget(SignageProduct _target, Vector3 _hitPos, SignageProduct _activeProduct)
         {
             target = _target.TagObject.transform;
-            cachedTargetVec = _hitPos;
-            productname.text = _currentproduct.ProductID;
-            pricetag.text = Mathf.FloorToInt(_currentproduct.Price).ToString();
+            targetPosition = _hitPos;
+            productname.text = _activeProduct.ProductID;
+            pricetag.text = Mathf.FloorToInt(_activeProduct.Price).ToString();
             pricetagBehindComma.text =
-                Mathf.RoundToInt(100 * (_currentproduct.Price - Mathf.Floor(_currentproduct.Price))).ToString("00");
+                Mathf.RoundToInt(100 * (_activeProduct.Price - Mathf.Floor(_activeProduct.Price))).ToString("00");
             shouldFallDown = true;
-            labelRenderer.material.mainTexture = _currentproduct.IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0] as Texture;
+            labelRenderer.material.mainTexture = _activeProduct.IsDiscountProduct ? overwriteDiscountTexture[1] : overwriteDiscountTexture[0];
             foreach (var text in allTextComponents)
             {
-                text.color = _currentproduct.IsDiscountProduct ? Color.white : Color.black;
+                text.color = _activeProduct.IsDiscountProduct ? Color.white : Color.black;
             }
         }
 
@@ -81,11 +81,11 @@ namespace Valrolia.Exercises.Signage
                 timer += Time.deltaTime;
                 if (target != null)
                 {
-                    transform.LookAt(cachedTargetVec);
+                    transform.LookAt(targetPosition);
                     transform.position =
-                        Vector3.SmoothDamp(transform.position, cachedTargetVec, ref velocity, 0.2f);
+                        Vector3.SmoothDamp(transform.position, targetPosition, ref velocity, 0.2f);
 
-                    if (Vector3.Distance(transform.position, cachedTargetVec) <= 0.01f)
+                    if (Vector3.Distance(transform.position, targetPosition) <= 0.01f)
                     {
                         if (!shouldFallDown)
                             Destroy(gameObject);
@@ -110,7 +110,7 @@ namespace Valrolia.Exercises.Signage
 
         private IEnumerator FallToGround()
         {
-            cachedTargetVec = new Vector3(cachedTargetVec.x, cachedTargetVec.y - 2.0f, cachedTargetVec.z);
+            targetPosition = new Vector3(targetPosition.x, targetPosition.y - 2.0f, targetPosition.z);
             float timer = 0;
 
             while (timer < timeToLive)
@@ -119,9 +119,9 @@ namespace Valrolia.Exercises.Signage
                 if (target != null)
                 {
                     transform.position =
-                        Vector3.SmoothDamp(transform.position, cachedTargetVec, ref velocityDown, 0.5f);
+                        Vector3.SmoothDamp(transform.position, targetPosition, ref velocityDown, 0.5f);
 
-                    if (Vector3.Distance(transform.position, cachedTargetVec) <= 0.01f)
+                    if (Vector3.Distance(transform.position, targetPosition) <= 0.01f)
                     {
                         Destroy(gameObject);
                     }
