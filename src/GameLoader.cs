@@ -10,7 +10,7 @@ public class GameLoader : MonoBehaviour {
     [SerializeField] private int[] sceneIndexesToLoad;
 
     int loadingNow;
-    AsyncOperation opp;
+    AsyncOperation loadOperation;
 
     Scene loadingScene;
 
@@ -26,18 +26,18 @@ public class GameLoader : MonoBehaviour {
         if(loadingNow < sceneIndexesToLoad.Length) {
             // Each completion callback starts the next load, so scenes load strictly in array
             // order.
-            opp = SceneManager.LoadSceneAsync(sceneIndexesToLoad[loadingNow], LoadSceneMode.Additive);
-            opp.completed += Opp_completed;
+            loadOperation = SceneManager.LoadSceneAsync(sceneIndexesToLoad[loadingNow], LoadSceneMode.Additive);
+            loadOperation.completed += LoadOperation_completed;
             loadingNow++;
             return true;
         }
         return false;
     }
 
-    private void Opp_completed(AsyncOperation obj) {
+    private void LoadOperation_completed(AsyncOperation obj) {
        // An empty list loads nothing and never reaches this callback, so the loader stays.
        if(!loadScene()) {
-            opp.completed -= Opp_completed;
+            loadOperation.completed -= LoadOperation_completed;
             f.enabled = true;
             // The 10 s delay gives the fader time before OnDestroy unloads the loading scene.
             Destroy(gameObject, 10);

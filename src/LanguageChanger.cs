@@ -20,14 +20,14 @@ public class LanguageChanger : MonoBehaviour
     /// <summary>
     /// Sets the language to the language provided
     /// </summary>
-    /// <param name="_langauge">The langauge.</param>
-    public static void SetLanguage(string _langauge)
+    /// <param name="_language">The language.</param>
+    public static void SetLanguage(string _language)
     {
         // Unknown language names are ignored; nothing changes and the menu is not reset.
-        if (I2.Loc.LocalizationManager.HasLanguage(_langauge, true, true, true))
+        if (I2.Loc.LocalizationManager.HasLanguage(_language, true, true, true))
         {
-            I2.Loc.LocalizationManager.CurrentLanguage = _langauge;
-            Debug.Log("<color=orange>Language set to: " + _langauge + "</color>");
+            I2.Loc.LocalizationManager.CurrentLanguage = _language;
+            Debug.Log("<color=orange>Language set to: " + _language + "</color>");
 
             // The main scene is rebuilt so its texts pick up the new language.
             Valrolia.UI.UIController.GetInstance().SetScene(UIScene.Main);

@@ -6,32 +6,31 @@ using Valrolia.UI;
 /// </summary>
 public class LineTextQuestions : MonoBehaviour
 {
-    private RectTransform r, p;
+    private RectTransform rect, parentRect;
     [SerializeField]
     private float offsetLine;
 
     Vector2 LastSize = Vector2.zero;
     // Use this for initialization
-    [SerializeField]
     void Start()
     {
-        r = (RectTransform)this.transform;
-        p = (RectTransform)r.parent;
+        rect = (RectTransform)this.transform;
+        parentRect = (RectTransform)rect.parent;
     }
 
     // Update is called once per frame
     void Update()
     {
         // Runs only when the parent's size changes, so layout is not rewritten every frame.
-        if (p.rect.size != LastSize)
+        if (parentRect.rect.size != LastSize)
         {
-            LastSize = p.rect.size;
-            RectTransform pf = (RectTransform)p.GetChild(p.childCount - 1);
+            LastSize = parentRect.rect.size;
+            RectTransform lastChild = (RectTransform)parentRect.GetChild(parentRect.childCount - 1);
            
-        Vector2 size = r.offsetMin;
-            size.y = pf.sizeDelta.y / 2.0f;
+        Vector2 size = rect.offsetMin;
+            size.y = lastChild.sizeDelta.y / 2.0f;
             size.y -= offsetLine;
-            r.offsetMin = size;
+            rect.offsetMin = size;
        }
     }
 }

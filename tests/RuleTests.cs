@@ -98,7 +98,7 @@ namespace Valrolia.Tests
             Assert.Equal("StartInfoScreen", screen.name);
             int before = screen.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Length;
 
-            screen.parishBulletpoints("Intro\n•  one\n  tail •two");
+            screen.parseBulletpoints("Intro\n•  one\n  tail •two");
 
             var added = screen.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Skip(before)
                 .Select(t => t.gameObject.name.Replace("(Clone)", "") + ":" + t.text);

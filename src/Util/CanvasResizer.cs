@@ -25,13 +25,12 @@ namespace Util
         private void Update()
         {
             Camera camera = Camera.main;
-            Vector3 topLeft = camera.ScreenToWorldPoint(new Vector3(0, 0, camera.nearClipPlane + 0.0001f));
+            Vector3 bottomLeft = camera.ScreenToWorldPoint(new Vector3(0, 0, camera.nearClipPlane + 0.0001f));
             Vector3 topRight = camera.ScreenToWorldPoint(new Vector3(Screen.width - 1, Screen.height - 1, camera.nearClipPlane + 0.0001f));
             Vector3 bottomRight =
                 camera.ScreenToWorldPoint(new Vector3(Screen.width - 1, 0, camera.nearClipPlane + 0.0001f));
 
-            // Despite the names, these are the bottom edge and right edge of the screen.
-            float width = Vector3.Distance(topLeft, bottomRight);
+            float width = Vector3.Distance(bottomLeft, bottomRight);
             float height = Vector3.Distance(topRight, bottomRight);
 
             RectTransform r = canvas.GetComponent<RectTransform>();

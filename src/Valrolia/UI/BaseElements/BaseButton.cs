@@ -38,7 +38,7 @@ namespace Valrolia.UI.BaseElements
 
         private bool hoverAnimationComplete;            //animation timers
         private Vector2 textStartSize;                  //saves the recttransform size sizedelta
-        private Vector2 prefferdStartSize;              //saves the text preffered width size
+        private Vector2 preferredStartSize;              //saves the text preffered width size
         private float hoverTimer;
         private float clickedTimer;
 
@@ -71,7 +71,7 @@ namespace Valrolia.UI.BaseElements
             if (text)
             {
                 textStartSize = text.rectTransform.rect.size;               //get the rect size
-                prefferdStartSize = new Vector2(text.preferredWidth, text.preferredHeight);     //Save preferred size
+                preferredStartSize = new Vector2(text.preferredWidth, text.preferredHeight);     //Save preferred size
             }
         }
 
@@ -130,7 +130,7 @@ namespace Valrolia.UI.BaseElements
 
             // The button only grows with its text, never shrinks below its laid-out size; e.g.
             // text 40 wider than at Awake makes the button 40 wider.
-            float diff = text.preferredWidth - prefferdStartSize.x;
+            float diff = text.preferredWidth - preferredStartSize.x;
 
             if (diff > 0)
                 r.sizeDelta = new Vector2(textStartSize.x + diff, textStartSize.y);

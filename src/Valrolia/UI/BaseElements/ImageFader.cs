@@ -18,25 +18,25 @@ namespace Valrolia.UI.BaseElements
         [SerializeField]
         private Image image;                        // Target image to fade
 
-        private Color or;                           // Past color
+        private Color originalColor;                // Past color
 
 
         private void Start()
         {
             // Starts fully opaque and fades to transparent over duration.
             timer = duration;                       // Set timer at duration
-            or = image.color;                       // Save past color
+            originalColor = image.color;            // Save past color
         }
 
         private void Update()
         {
             if (!IsDone)                            // If animation is not complete
             {
-                Color col = or;                     // create new color
+                Color color = originalColor;        // create new color
                 // duration must be above zero or alpha becomes NaN or infinite.
-                col.a = timer / duration;           // assign alpafade
+                color.a = timer / duration;         // assign alpafade
 
-                image.color = col;                  // assign color
+                image.color = color;                // assign color
 
                 timer -= Time.deltaTime;            // subtract time
                 timer = (timer < 0) ? 0 : timer;

@@ -44,7 +44,7 @@ namespace Valrolia.UI.Scenes
             }
         }
 
-        public void AddObject(Sprite background, string titleText, string discription, string buttonText, Action<string> onButtonClicked, string buttonClickedID, bool unlocked, string lockText = "Complete the previous learning experience to unlock.")
+        public void AddObject(Sprite background, string titleText, string description, string buttonText, Action<string> onButtonClicked, string buttonClickedID, bool unlocked, string lockText = "Complete the previous learning experience to unlock.")
         {
             GameObject obj = Instantiate(topicObjectPrefab.gameObject);
             TopicObject topicObject = obj.GetComponent<TopicObject>();
@@ -53,7 +53,7 @@ namespace Valrolia.UI.Scenes
             obj.SetActive(true);
 
             obj.transform.SetParent(container, false);
-            topicObject.SetContent(background, titleText, discription, buttonText, onButtonClicked, buttonClickedID, unlocked, completePreviousExerices);
+            topicObject.SetContent(background, titleText, description, buttonText, onButtonClicked, buttonClickedID, unlocked, completePreviousExerices);
             SceneObjects.Add(topicObject);
         }
 

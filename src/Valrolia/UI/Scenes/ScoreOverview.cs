@@ -63,22 +63,22 @@ namespace Valrolia.UI.Scenes
         /// </summary>
         public void AddScoreObject(float score,string title, int coins)
         {
-            GameObject go = GameObject.Instantiate(ScorePrefab.gameObject) as GameObject;
+            GameObject go = GameObject.Instantiate(ScorePrefab.gameObject);
             go.SetActive(true);
             go.transform.SetParent(ScoreContainer,false);
 
-            ScoreElement x = go.GetComponent<ScoreElement>();
-            x.SetContent(score, title, coins);
-            SceneObjects.Add(x);
+            ScoreElement scoreElement = go.GetComponent<ScoreElement>();
+            scoreElement.SetContent(score, title, coins);
+            SceneObjects.Add(scoreElement);
         }
 
         
         /// <summary>
         /// The overall row gets a fixed title string rather than a caller-given one.
         /// </summary>
-        public void SetStaticValues(float f, int coins)
+        public void SetStaticValues(float score, int coins)
         {
-            OverallScore.SetContent(f, "KEK",coins);
+            OverallScore.SetContent(score, "KEK",coins);
         }
 
         public void SetPreformancetext(string top, string bottom)

@@ -26,18 +26,18 @@ namespace Valrolia.UI.VR
         /// </summary>
         public void setScore()
         {
-            UIDataController contr = UIDataController.GetInstance();
+            UIDataController dataController = UIDataController.GetInstance();
 
-            Controllers.UIData.ProgressData data = contr.currentProgressData;
+            Controllers.UIData.ProgressData progressData = dataController.currentProgressData;
 
 
-            Controllers.UIData.ProgressData.QuizSaveAbleState d = data.ExerciseScoreData[data.ExerciseScoreData.Count-1];
+            Controllers.UIData.ProgressData.QuizSaveAbleState lastAttempt = progressData.ExerciseScoreData[progressData.ExerciseScoreData.Count-1];
 
-            score.SetContent(d.ScoreNormal, LocalizationManager.GetTranslation(data.topicName), d.coinsCollected);
+            score.SetContent(lastAttempt.ScoreNormal, LocalizationManager.GetTranslation(progressData.topicName), lastAttempt.coinsCollected);
 
 
             // Only enables next; it never sets it back to non-interactable.
-            if (data.completed)
+            if (progressData.completed)
             {
                 next.interactable = true;
             }

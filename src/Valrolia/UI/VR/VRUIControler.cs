@@ -43,7 +43,7 @@ namespace Valrolia.UI.VR
         }
 
         #region methods
-        private ScreenOrientation last;
+        private ScreenOrientation lastOrientation;
 
         private void OnEnable()
         {
@@ -72,7 +72,7 @@ namespace Valrolia.UI.VR
 
             // Reacts only when orientation changes; only portrait changes the layout, and other
             // orientations leave the containers as they are.
-            if (last != Screen.orientation)
+            if (lastOrientation != Screen.orientation)
             {
                 switch (Screen.orientation)
                 {
@@ -88,7 +88,7 @@ namespace Valrolia.UI.VR
                             break;
                         }
                 }
-                last = Screen.orientation;
+                lastOrientation = Screen.orientation;
             }
         }
         #endregion

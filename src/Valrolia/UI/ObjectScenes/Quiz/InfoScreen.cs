@@ -73,7 +73,7 @@ namespace Valrolia.UI.ObjectScenes.Quiz
             {
                 // A spacer goes after every paragraph but the last, e.g. three paragraphs give
                 // spacers after the first and second only.
-                setText(infoData[i], i < infoData.Length - 1f);
+                setText(infoData[i], i < infoData.Length - 1);
             }
             // The layout is rebuilt immediately so nested content sizes are correct in the same
             // frame.
@@ -106,7 +106,7 @@ namespace Valrolia.UI.ObjectScenes.Quiz
             {
                 if (infoData.hasList)
                 {
-                    parishBulletpoints(infoData.body);
+                    parseBulletpoints(infoData.body);
                 }
                 else
                 {
@@ -128,45 +128,45 @@ namespace Valrolia.UI.ObjectScenes.Quiz
         /// Splits text into body and bullet elements: a bullet starts at '•' and ends at the next
         /// newline, and text outside bullets becomes body elements.
         /// </summary>
-        public void parishBulletpoints(string val)
+        public void parseBulletpoints(string text)
         {
-            int length = val.Length;
-            char[] arr = val.ToCharArray();
+            int length = text.Length;
+            char[] chars = text.ToCharArray();
             bool bulletpointmode = false;
-            System.Collections.Generic.List<char> c = new System.Collections.Generic.List<char>();
-            string p;
+            System.Collections.Generic.List<char> buffer = new System.Collections.Generic.List<char>();
+            string element;
             for (int i = 0; i < length; ++i)
             {
                 // The newline closing a bullet is dropped, so it never appears in any element.
-                if (bulletpointmode && arr[i] == bulletpointEnd)
+                if (bulletpointmode && chars[i] == bulletpointEnd)
                 {
                     bulletpointmode = false;
-                    if (c.Count > 0)
+                    if (buffer.Count > 0)
                     {
-                        p = new string(c.ToArray());
-                        c.Clear();
-                        makeElement( bulletPointPrefab, p);
+                        element = new string(buffer.ToArray());
+                        buffer.Clear();
+                        makeElement( bulletPointPrefab, element);
                     }
                     continue;
                 }
-                else if (!bulletpointmode && arr[i] == bulletpointStart)
+                else if (!bulletpointmode && chars[i] == bulletpointStart)
                 {
                     bulletpointmode = true;
-                    if (c.Count > 0)
+                    if (buffer.Count > 0)
                     {
-                        p = new string(c.ToArray());
-                        c.Clear();
-                        makeElement(bodyPrefab,p);
+                        element = new string(buffer.ToArray());
+                        buffer.Clear();
+                        makeElement(bodyPrefab,element);
                     }
                     continue;
                 }
-                c.Add(arr[i]);
+                buffer.Add(chars[i]);
             }
             // Whatever remains is emitted unless empty, styled as a bullet if no newline closed it.
-            if (c.Count > 0)
+            if (buffer.Count > 0)
             {
-                p = new string(c.ToArray());
-                makeElement(bulletpointmode ? bulletPointPrefab : bodyPrefab, p);
+                element = new string(buffer.ToArray());
+                makeElement(bulletpointmode ? bulletPointPrefab : bodyPrefab, element);
             }
         }
 

@@ -12,7 +12,7 @@ namespace Valrolia.UI.ObjectScenes.ScoreOverview
         [SerializeField]
         private RectTransform stars;
 
-        private Vector2 orStarSize;
+        private Vector2 originalStarSize;
 
         [SerializeField]
         private TextMeshProUGUI titleText;
@@ -25,14 +25,14 @@ namespace Valrolia.UI.ObjectScenes.ScoreOverview
         {
             // The first size is cached so repeated calls scale from the full width, not a shrunk
             // one.
-            if (orStarSize == Vector2.zero)
+            if (originalStarSize == Vector2.zero)
             {
-                orStarSize = stars.sizeDelta;
+                originalStarSize = stars.sizeDelta;
             }
             if (stars)
             {
                 // Rounds to fifths of the width: 0.47 gives 0.4, two of five stars.
-                stars.sizeDelta = new Vector2(orStarSize.x * Mathf.Round(Mathf.Clamp01(starValue) * 5) / 5, orStarSize.y);
+                stars.sizeDelta = new Vector2(originalStarSize.x * Mathf.Round(Mathf.Clamp01(starValue) * 5) / 5, originalStarSize.y);
             }
 
             if (titleText)
