@@ -242,12 +242,12 @@ namespace Valrolia.UI.Scenes
         }
 
         /// <summary>
-        /// Clamps to 0..1 and snaps to fifths, e.g. f = 0.55 rounds 2.75 to 3 and gives a bar 3/5
+        /// Clamps to 0..1 and snaps to fifths, e.g. a score of 0.55 rounds 2.75 to 3 and gives a bar 3/5
         /// of its start width.
         /// </summary>
-        public void SetStars(float f)
+        public void SetStars(float score)
         {
-            StarbarRect.sizeDelta = new Vector2(StarbarStartsize.x * Mathf.Round(Mathf.Clamp01(f) * 5f) / 5f, StarbarStartsize.y);
+            StarbarRect.sizeDelta = new Vector2(StarbarStartsize.x * Mathf.Round(Mathf.Clamp01(score) * 5f) / 5f, StarbarStartsize.y);
         }
 
         /// <summary>

@@ -64,9 +64,9 @@ namespace Valrolia.UI.Scenes
         /// <summary>
         /// Same fifth-step rounding as the quiz bar, e.g. 0.3 gives 0.4 of the width.
         /// </summary>
-        public void SetStars(float f)
+        public void SetStars(float score)
         {
-            stars.sizeDelta = new Vector2(starsStartSize.x * Mathf.Round(Mathf.Clamp01(f) * 5f) / 5f, starsStartSize.y);
+            stars.sizeDelta = new Vector2(starsStartSize.x * Mathf.Round(Mathf.Clamp01(score) * 5f) / 5f, starsStartSize.y);
         }
 
         public  void SetNextExerciseButton(bool interactable)
